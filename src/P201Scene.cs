@@ -24,6 +24,7 @@ public class P201Scene : PBase
 		homeToolbar = homeGo.GetComponent<HomeToolbar> ();
 		homeToolbar.MoveOut ();
 		titleSk = GameObject.Find ("title").GetComponent<SkeletonAnimation>();
+		titleSk.state.Complete += TitleSkComplete;
 		base.SuperAwake ();
 		playable = GameObject.Find ("Art").GetComponent<PlayableDirector> ();
 		PlayableAsset asset = playable.playableAsset;

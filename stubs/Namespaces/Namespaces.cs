@@ -1,0 +1,24 @@
+// The company's libraries that the scripts import but use no type of: empty stand-ins.
+namespace ABResource
+{
+}
+
+namespace ABResourceBase
+{
+}
+
+namespace BestHTTP
+{
+}
+
+namespace UICore
+{
+}
+
+namespace TORRADORUnity
+{
+}
+
+namespace TORRADORUnity.Sound
+{
+}
