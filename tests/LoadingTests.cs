@@ -43,13 +43,17 @@ public class LoadingTests
     }
 
     [Fact]
-    public void Loading2ShowsTheSavedSignOnlyWhenThereIsOne()
+    public void Loading2ShowsTheSavedSignOnlyWhenThereIsOneAndPlaysTheDoorSounds()
     {
         LoadingScene.GotoScene("P201Scene", "Loading2");
         UnityHost.Frame();
         Transform icon = GameObject.Find("Loading2(Clone)/icon").transform;
         Assert.Equal("loadingIcon", icon.GetComponent<SpriteRenderer>().sprite.name);
         Assert.Equal(30, icon.eulerAngles.z, 3);
+        // The intro clips play the door sounds through their events.
+        UnityHost.ClipEvent(icon.parent.gameObject, "PlayCloseDoorSound");
+        UnityHost.ClipEvent(icon.parent.gameObject, "PlayOpenDoorSound");
+        Assert.Equal(new[] { "sound loading", "sound loading1" }, UnityHost.Events.Where(e => e.StartsWith("sound")));
         UnityHost.Run(2);
 
         Texture2D sign = new Texture2D(4, 2);

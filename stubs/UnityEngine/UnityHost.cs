@@ -120,9 +120,9 @@ namespace UnityEngine
         }
 
         // An animation clip's event: the named method on the animator's object.
-        public static void ClipEvent(GameObject target, string method)
+        public static void ClipEvent(GameObject target, string method, object argument = null)
         {
-            target.SendMessage(method);
+            target.SendMessage(method, argument);
         }
 
         public static TimelineAsset Timeline(double duration, params string[] trackNames)
