@@ -187,6 +187,19 @@ namespace UnityEngine
             Send(b, enable ? "OnEnable" : "OnDisable", null);
         }
 
+        // After a change that may have switched the object on or off in the hierarchy.
+        internal static void ActiveChanged(GameObject go, bool was)
+        {
+            if (!was && go.activeInHierarchy)
+            {
+                Activate(go);
+            }
+            else if (was && !go.activeInHierarchy)
+            {
+                Deactivate(go);
+            }
+        }
+
         internal static void Activate(GameObject go)
         {
             if (sSuspend > 0 || !go.activeInHierarchy)

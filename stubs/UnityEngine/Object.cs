@@ -278,14 +278,7 @@ namespace UnityEngine
             }
             bool was = activeInHierarchy;
             mActiveSelf = value;
-            if (!was && activeInHierarchy)
-            {
-                Engine.Activate(this);
-            }
-            else if (was && !activeInHierarchy)
-            {
-                Engine.Deactivate(this);
-            }
+            Engine.ActiveChanged(this, was);
         }
 
         public T AddComponent<T>() where T : Component
@@ -488,14 +481,7 @@ namespace UnityEngine
                 mLocalScale = new Vector3(scale.x / parentScale.x, scale.y / parentScale.y, scale.z / parentScale.z);
                 mLocalEuler.z = angle - (newParent == null ? 0 : newParent.WorldAngle);
             }
-            if (!was && gameObject.activeInHierarchy)
-            {
-                Engine.Activate(gameObject);
-            }
-            else if (was && !gameObject.activeInHierarchy)
-            {
-                Engine.Deactivate(gameObject);
-            }
+            Engine.ActiveChanged(gameObject, was);
         }
 
         public Transform Find(string n)

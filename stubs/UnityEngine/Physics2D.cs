@@ -109,18 +109,7 @@ namespace UnityEngine
 
         static List<Collider2D> Colliders()
         {
-            List<Collider2D> all = new List<Collider2D>();
-            foreach (GameObject root in Engine.sRoots.ToArray())
-            {
-                foreach (Collider2D c in root.GetComponentsInChildren<Collider2D>())
-                {
-                    if (c.enabled)
-                    {
-                        all.Add(c);
-                    }
-                }
-            }
-            return all;
+            return new List<Collider2D>(Object.FindObjectsOfType<Collider2D>()).FindAll(c => c.enabled);
         }
 
         public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction)
@@ -253,12 +242,9 @@ namespace UnityEngine
 
         internal static void Step(float dt)
         {
-            foreach (GameObject root in Engine.sRoots.ToArray())
+            foreach (Rigidbody2D body in Object.FindObjectsOfType<Rigidbody2D>())
             {
-                foreach (Rigidbody2D body in root.GetComponentsInChildren<Rigidbody2D>())
-                {
-                    body.Step(dt);
-                }
+                body.Step(dt);
             }
             List<Collider2D> all = Colliders();
             HashSet<KeyValuePair<Collider2D, Collider2D>> now = new HashSet<KeyValuePair<Collider2D, Collider2D>>();
