@@ -2,28 +2,42 @@ using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-// The start: does the host's part for the title page, lets its intro play, taps start and prints
-// what happens until the scene that GameManager names for the hub is loaded.
+// The start: does the host's part for the title page and the hub, lets the title's intro play,
+// taps start, takes the daily bonus, lets the hub's intro play until the phone rings, answers it
+// with OK and prints what happens until the first game's scene is loaded.
 public static class Program
 {
+    static void Say(string text)
+    {
+        Console.WriteLine("{0,6:F2} s  {1}", Time.unscaledTime, text);
+    }
+
+    static void Tap(string root, string name)
+    {
+        Say("tap " + name);
+        UnityHost.Tap(CandyUtils.FindGameObject(root, name));
+    }
+
     public static void Main()
     {
         UnityHost.Reset();
-        UnityHost.Traced += line => Console.WriteLine("{0,6:F2} s  {1}", Time.unscaledTime, line);
-        UnityHost.SetAnimationDuration(TitleScene.TitleAnimation, 2);
-        TitleScene.Register(3);
-        string hub = Singleton<GameManager>.Instance.GetSceneName(PageNumber.P101);
-        UnityHost.RegisterScene(hub, delegate { });
+        UnityHost.Traced += Say;
+        GameManager gameManager = Singleton<GameManager>.Instance;
+        string game = gameManager.GetSceneName(PageNumber.P001);
+        UnityHost.RegisterScene(game, delegate { });
 
-        UnityHost.LoadScene("P201Scene");
-        UnityHost.Run(3.5f);
-        GameObject start = CandyUtils.FindGameObject("frontLayer", "start");
-        Console.WriteLine("{0,6:F2} s  start button {1}, scale {2}: tap", Time.unscaledTime, start.activeSelf ? "shown" : "hidden", start.transform.localScale);
-        UnityHost.Tap(start);
-        while (SceneManager.GetActiveScene().name != hub || LoadingScene.IsLoading)
+        P101Scene.EnterFromTitle();
+        Say("in scene " + SceneManager.GetActiveScene().name);
+        Tap("UI Root", "getBtn");
+        UnityHost.Run(P101Scene.IntroSeconds + 0.5f);
+        Say("the phone rings for " + gameManager.CurrentGameNumber + ", customer " + gameManager.GetModelName(gameManager.CurrentGameNumber));
+        Tap("Art", "phone");
+        UnityHost.Run(0.5f);
+        Tap("UI Root", "okBtn");
+        while (SceneManager.GetActiveScene().name != game || LoadingScene.IsLoading)
         {
             UnityHost.Frame();
         }
-        Console.WriteLine("{0,6:F2} s  in scene {1}", Time.unscaledTime, SceneManager.GetActiveScene().name);
+        Say("in scene " + SceneManager.GetActiveScene().name + ", playing " + gameManager.GetGameInfo().currentPageNumber + " as " + gameManager.GetGameInfo().gameType);
     }
 }

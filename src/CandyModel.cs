@@ -5,8 +5,8 @@ using UnityEngine;
 /// </summary>
 public class CandyModel : MonoBehaviour
 {
-    public void HideShadow(bool p1)
+    public void HideShadow(bool hide)
     {
-        throw new System.NotImplementedException();
+        transform.Find("shadow").gameObject.SetActive(!hide);
     }
 }

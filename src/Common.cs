@@ -52,11 +52,12 @@ public static class Common
 
     public static void ShowFirstTimeRate()
     {
-        throw new System.NotImplementedException();
+        WJUtils.ShowRateDialog();
     }
 
+    // The banner comes back where it was last shown.
     public static void ShowAdsLastPos()
     {
-        throw new System.NotImplementedException();
+        WJUtils.ShowAds();
     }
 }

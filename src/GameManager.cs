@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using UnityEngine;
 
 /// <summary>
 /// The game's state across pages: each page's scene, the page before the current one, the game
@@ -81,73 +82,149 @@ public class GameManager : Singleton<GameManager>
         mCurrentPageNumber = pageNumber;
     }
 
+    // Each battle game goes on through its paired pages; the last page of the chain ends it.
+    static readonly Dictionary<PageNumber, PageNumber> mBattleChainDic = new Dictionary<PageNumber, PageNumber>
+    {
+        { PageNumber.P001, PageNumber.P002 },
+        { PageNumber.P002, PageNumber.P002_1 },
+        { PageNumber.P003, PageNumber.P004 },
+        { PageNumber.P011, PageNumber.P012 }
+    };
+
+    // The battle games whose pages this program holds, in the order the customers call for them.
+    static readonly PageNumber[] mBattleGames = { PageNumber.P001, PageNumber.P003, PageNumber.P005 };
+
+    GameInfo mGameInfo;
+
     public GameInfo GetGameInfo()
     {
-        throw new System.NotImplementedException();
+        return mGameInfo;
     }
 
     public void SetGameInfo(PageNumber pageNumber, GameType gameType)
     {
-        throw new System.NotImplementedException();
+        mGameInfo = new GameInfo { gameType = gameType, gameStatus = GameStatus.Play, currentPageNumber = pageNumber };
     }
 
+    // Loads the page being played, or, once the game is finished, the menu it was started from.
     public void PlayOrFinishGame()
     {
-        throw new System.NotImplementedException();
+        PageNumber pageNumber = mGameInfo.currentPageNumber;
+        if (mGameInfo.gameStatus != GameStatus.Play)
+        {
+            pageNumber = mGameInfo.gameType == GameType.Training ? PageNumber.P102 : PageNumber.P101;
+        }
+        LoadingScene.GotoScene(GetSceneName(pageNumber), "Loading2");
     }
 
     public void FinishGame(PageNumber pageNumber)
     {
-        throw new System.NotImplementedException();
+        LastFinishGameNumber = pageNumber;
+        if (pageNumber == PageNumber.P013 || pageNumber == PageNumber.P015 || mGameInfo == null)
+        {
+            LoadingScene.GotoScene(GetSceneName(PageNumber.P101), "Loading2");
+            return;
+        }
+        PageNumber nextPageNumber;
+        if (mGameInfo.gameType == GameType.Battle && mBattleChainDic.TryGetValue(pageNumber, out nextPageNumber))
+        {
+            mGameInfo.currentPageNumber = nextPageNumber;
+        }
+        else
+        {
+            mGameInfo.gameStatus = GameStatus.Finish;
+            if (mGameInfo.gameType == GameType.Battle)
+            {
+                FinishBattle();
+            }
+        }
+        PlayOrFinishGame();
     }
 
+    void FinishBattle()
+    {
+        SetLevelUpNum(GetLevelUpNum() + 1);
+        if (PlayerPrefs.GetInt("firstFinishGame", 0) == 0)
+        {
+            PlayerPrefs.SetInt("firstFinishGame", 1);
+        }
+        else if (PlayerPrefs.GetInt("secondFinishGame", 0) == 0)
+        {
+            PlayerPrefs.SetInt("secondFinishGame", 1);
+        }
+        PlayerPrefs.SetInt("nextBubble", PlayerPrefs.GetInt("nextBubble", 0) + 1);
+        CurrentGameNumber = PageNumber.None;
+    }
+
+    // The first games are free; the others once the store's "GetAll" item has been bought.
     public bool IsGameFree(PageNumber pageNumber)
     {
-        throw new System.NotImplementedException();
+        return pageNumber < PageNumber.P005 || SoltaRex.IsInAppPurchased(StoreTemplate.Tem("GetAll").IapId);
     }
 
+    // Each battle game has its own customer: P001 the first model, P003 the second, and so on.
     public NpcBase.ModelName GetModelName(PageNumber pageNumber)
     {
-        throw new System.NotImplementedException();
+        return (NpcBase.ModelName)(((int)pageNumber + 1) / 2);
     }
 
-    public void GetNextGameNumber()
+    public PageNumber GetNextGameNumber()
     {
-        throw new System.NotImplementedException();
+        int index = PlayerPrefs.GetInt("nextGameIndex", 0);
+        PlayerPrefs.SetInt("nextGameIndex", (index + 1) % mBattleGames.Length);
+        CurrentGameNumber = mBattleGames[index];
+        return CurrentGameNumber;
     }
 
     public int GetHeartNum()
     {
-        throw new System.NotImplementedException();
+        return PlayerPrefs.GetInt("heartNum", 0);
     }
 
     public void SetHeartNum(int num)
     {
-        throw new System.NotImplementedException();
+        PlayerPrefs.SetInt("heartNum", num);
     }
 
     public int GetLevelUpNum()
     {
-        throw new System.NotImplementedException();
+        return PlayerPrefs.GetInt("levelUpNum", 0);
     }
 
     public void SetLevelUpNum(int num)
     {
-        throw new System.NotImplementedException();
+        PlayerPrefs.SetInt("levelUpNum", num);
     }
 
+    // Each house level takes two more finished battles than the one before.
     public int GetNeedLevelUpNum()
     {
-        throw new System.NotImplementedException();
+        return GetHouseLevel() * 2;
     }
 
     public int GetHouseLevel()
     {
-        throw new System.NotImplementedException();
+        return PlayerPrefs.GetInt("houseLevel", 1);
+    }
+
+    public void SetHouseLevel(int level)
+    {
+        PlayerPrefs.SetInt("houseLevel", level);
     }
 
     public bool IsGetBonusToday()
     {
-        throw new System.NotImplementedException();
+        return PlayerPrefs.GetInt("bonusDay", 0) == Today();
+    }
+
+    public void SetGetBonusToday()
+    {
+        PlayerPrefs.SetInt("bonusDay", Today());
+    }
+
+    static int Today()
+    {
+        System.DateTime today = System.DateTime.Today;
+        return today.Year * 10000 + today.Month * 100 + today.Day;
     }
 }

@@ -15,13 +15,15 @@ public static class NpcBase
         Teacher = 7
     }
 
+    // The name of the model's prefab and portrait, e.g. "baker".
     public static string GetModelNameStr(ModelName model)
     {
-        throw new System.NotImplementedException();
+        return model.ToString().ToLower();
     }
 
+    // The name of the model's sound group, e.g. "BAKER".
     public static string GetModelNameUpperStr(ModelName model)
     {
-        throw new System.NotImplementedException();
+        return model.ToString().ToUpper();
     }
 }

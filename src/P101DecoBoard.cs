@@ -1,21 +1,25 @@
+using UnityEngine;
+
 /// <summary>
 /// The chosen and unlocked house decorations per slot ("monitor", "desk", "phone", "house"); the
-/// choice is saved.
+/// choice is saved. Decoration 1 of each slot is there from the start, and a decoration once
+/// chosen stays unlocked.
 /// </summary>
 public static class P101DecoBoard
 {
     public static int GetCurrentChooseDeco(string decoName)
     {
-        throw new System.NotImplementedException();
+        return PlayerPrefs.GetInt("deco_" + decoName, 1);
     }
 
     public static void SetCurrentChooseDeco(string decoName, int decoNo)
     {
-        throw new System.NotImplementedException();
+        PlayerPrefs.SetInt("deco_" + decoName, decoNo);
+        PlayerPrefs.SetInt(string.Format("deco_{0}_{1}", decoName, decoNo), 1);
     }
 
     public static bool IsUnlockDeco(string decoName, int decoNo)
     {
-        throw new System.NotImplementedException();
+        return decoNo == 1 || PlayerPrefs.GetInt(string.Format("deco_{0}_{1}", decoName, decoNo), 0) == 1;
     }
 }

@@ -9,6 +9,9 @@ public abstract class PBase : MonoBehaviour
 {
     protected GameObject mGameMenu;
     GameObject mNextBtn;
+    const float PhotoInterval = 5;
+    const int PaperTextureCount = 5;
+    float mLastPhotoTime = -PhotoInterval;
 
     void Awake()
     {
@@ -28,6 +31,7 @@ public abstract class PBase : MonoBehaviour
 
     void OnDestroy()
     {
+        Store.OnStorePurchasedCallback -= OnStorePurchased;
         SuperDestroy();
     }
 
@@ -70,9 +74,12 @@ public abstract class PBase : MonoBehaviour
         HideNextBtn();
     }
 
+    // Leaves the game without finishing it, back to the menu it was started from.
     protected virtual void OnClickGoback()
     {
-        throw new System.NotImplementedException();
+        GameManager.GameInfo info = Singleton<GameManager>.Instance.GetGameInfo();
+        PageNumber pageNumber = info != null && info.gameType == GameManager.GameType.Training ? PageNumber.P102 : PageNumber.P101;
+        GotoScene(Singleton<GameManager>.Instance.GetSceneName(pageNumber), "Loading2");
     }
 
     protected virtual void OnNotifySnapshotBefore()
@@ -117,14 +124,22 @@ public abstract class PBase : MonoBehaviour
         }
     }
 
+    // A page takes at most one photo every PhotoInterval seconds.
     public bool CheckCanTakePhoto()
     {
-        throw new System.NotImplementedException();
+        return Time.time - mLastPhotoTime >= PhotoInterval;
     }
 
+    // The screen is saved as the next of PaperTexture1..PaperTexture5, replacing the oldest.
     public void TakePhotoInGame()
     {
-        throw new System.NotImplementedException();
+        mLastPhotoTime = Time.time;
+        OnNotifySnapshotBefore();
+        Texture2D photo = new Texture2D(Screen.width, Screen.height);
+        OnNotifySnapshotAfter();
+        int index = PlayerPrefs.GetInt("PaperTextureIndex", 0) % PaperTextureCount + 1;
+        PlayerPrefs.SetInt("PaperTextureIndex", index);
+        CandyUtils.SaveTextureToPersistent(ref photo, "PaperTexture" + index);
     }
 
     protected void GotoScene(string sceneName, string loadingName)
@@ -134,7 +149,7 @@ public abstract class PBase : MonoBehaviour
 
     protected void ShowAds()
     {
-        throw new System.NotImplementedException();
+        WJUtils.ShowAds();
     }
 
     protected void HideAds()
@@ -142,13 +157,30 @@ public abstract class PBase : MonoBehaviour
         WJUtils.HideAds();
     }
 
+    // The game starts once its page is free, at once or after a purchase makes it free.
     protected void CheckGameLock()
     {
-        throw new System.NotImplementedException();
+        if (Singleton<GameManager>.Instance.IsGameFree(GetPageNum()))
+        {
+            GameRealStart();
+        }
+        else
+        {
+            Store.OnStorePurchasedCallback += OnStorePurchased;
+        }
+    }
+
+    void OnStorePurchased()
+    {
+        if (Singleton<GameManager>.Instance.IsGameFree(GetPageNum()))
+        {
+            Store.OnStorePurchasedCallback -= OnStorePurchased;
+            GameRealStart();
+        }
     }
 
     protected void UmengLevelUp()
     {
-        throw new System.NotImplementedException();
+        WJUtils.UmengEvent("houselevel", Singleton<GameManager>.Instance.GetHouseLevel().ToString());
     }
 }

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 /// <summary>
 /// A store configuration row, looked up by key, holding the in-app purchase id.
 /// </summary>
@@ -5,8 +7,13 @@ public class StoreTemplate
 {
     public string IapId;
 
+    static readonly Dictionary<string, StoreTemplate> mTemplates = new Dictionary<string, StoreTemplate>
+    {
+        { "GetAll", new StoreTemplate { IapId = "candy.getall" } }
+    };
+
     public static StoreTemplate Tem(string key)
     {
-        throw new System.NotImplementedException();
+        return mTemplates[key];
     }
 }

@@ -27,6 +27,11 @@ public static class SoltaRex
         return NGUITools.AddChild(parent, Resources.Load<GameObject>(path));
     }
 
+    public static bool IsInAppPurchased(string iapId)
+    {
+        return sPurchased.Contains(iapId);
+    }
+
     public static void SetInAppPurchased(string iapId, bool purchased)
     {
         if (purchased)

@@ -106,9 +106,19 @@ public static class WJUtils
         Platform("HideMoreGameButton");
     }
 
+    public static void ShowAds()
+    {
+        Platform("ShowAds");
+    }
+
     public static void HideAds()
     {
         Platform("HideAds");
+    }
+
+    public static void ShowRateDialog()
+    {
+        Platform("ShowRateDialog");
     }
 
     public static void RegisterNotification()
