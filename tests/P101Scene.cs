@@ -118,6 +118,15 @@ public static class P101Scene
             bubble.SetActive(false);
         }
         GameObject deco = TitleScene.Child(ui, "DecoUILayer");
+        string[] decoNames = { "phone", "monitor", "desk" };
+        for (int slot = 0; slot < 3; slot++)
+        {
+            for (int i = 1; i <= 7; i++)
+            {
+                Button(deco, string.Format("{0}{1:00}", decoNames[slot], i), i - 4, 6 + slot);
+            }
+        }
+        Button(deco, "close", 5, 6);
         deco.AddComponent<P101DecoUI>();
         deco.SetActive(false);
         GameObject level = TitleScene.Child(ui, "LevelUILayer", -6, 4);

@@ -128,4 +128,41 @@ public class P101Tests
         Assert.Equal(2, P101DecoBoard.GetCurrentChooseDeco("house"));
         Assert.Equal("mainBg02", Art("bg").GetComponent<SpriteRenderer>().sprite.name);
     }
+
+    // After the first finished game the guide mask leads to the build button's dialog.
+    [Fact]
+    public void DecorationsAreChosenOrBoughtWithHeartsAndClosingRunsTheGenderTip()
+    {
+        P101Scene.Register();
+        mGameManager.SetGetBonusToday();
+        mGameManager.SetHeartNum(6);
+        PlayerPrefs.SetInt("firstFinishGame", 1);
+        UnityHost.LoadScene("P101Main");
+        GameObject point = CandyUtils.FindGameObject(UI("build_button"), "point");
+        Assert.True(point.activeSelf);
+        UnityHost.Tap(UI("build_button"));
+        Assert.Null(UI("GuideMask(Clone)"));
+        Assert.True(UI("DecoUILayer").activeSelf);
+        UnityHost.Run(0.5f);
+        Assert.False(UI("UiLayer").activeSelf);
+
+        UnityHost.Tap(UI("phone03"));
+        Assert.Equal(1, mGameManager.GetHeartNum());
+        Assert.Equal(3, P101DecoBoard.GetCurrentChooseDeco("phone"));
+        Assert.Equal("phone03", Art("phone").GetComponent<SpriteRenderer>().sprite.name);
+        Assert.False(point.activeSelf);
+        UnityHost.Tap(UI("phone07"));
+        Assert.Equal(1, mGameManager.GetHeartNum());
+        Assert.Equal(3, P101DecoBoard.GetCurrentChooseDeco("phone"));
+        // One already unlocked costs nothing.
+        UnityHost.Tap(UI("phone01"));
+        Assert.Equal(1, P101DecoBoard.GetCurrentChooseDeco("phone"));
+        Assert.Equal(1, mGameManager.GetHeartNum());
+
+        UnityHost.Tap(UI("close"));
+        Assert.False(UI("DecoUILayer").activeSelf);
+        Assert.Contains("sdk ShowGender", UnityHost.Events);
+        UnityHost.Run(0.5f);
+        Assert.True(UI("UiLayer").activeSelf);
+    }
 }
