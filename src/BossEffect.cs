@@ -1,17 +1,36 @@
+using System;
 using UnityEngine;
 
 /// <summary>
-/// Boss appearance effect; shows a chosen boss and reports when the effect has finished.
+/// Boss appearance effect: switched on, it shows the chosen boss's picture ("boss" sprite
+/// "boss&lt;id&gt;") for its length, then goes away and reports that it has finished.
 /// </summary>
 public class BossEffect : MonoBehaviour
 {
-    public void SetFinishCallBack(System.Action callback)
+    const float EffectTime = 2;
+    Action mFinishCallBack;
+
+    void OnEnable()
     {
-        throw new System.NotImplementedException();
+        Invoke("OnEffectFinish", EffectTime);
+    }
+
+    void OnEffectFinish()
+    {
+        gameObject.SetActive(false);
+        if (mFinishCallBack != null)
+        {
+            mFinishCallBack();
+        }
+    }
+
+    public void SetFinishCallBack(Action callback)
+    {
+        mFinishCallBack = callback;
     }
 
     public void ChangeBoss(int bossId)
     {
-        throw new System.NotImplementedException();
+        CandyUtils.FindGameObject(gameObject, "boss").GetComponent<UISprite>().spriteName = "boss" + bossId;
     }
 }

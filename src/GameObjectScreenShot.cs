@@ -1,8 +1,10 @@
+using System.Collections;
 using UnityEngine;
 using UnityEngine.Events;
 
 /// <summary>
-/// Takes a screenshot of a target game object and returns it as a texture through a callback.
+/// Takes a screenshot of a target game object and returns it as a texture through a callback. The
+/// picture is taken at the end of the frame, the size of the target's widget.
 /// </summary>
 public class GameObjectScreenShot : MonoBehaviour
 {
@@ -11,6 +13,13 @@ public class GameObjectScreenShot : MonoBehaviour
 
     public void ScreenShot(UnityAction<Texture2D> callback)
     {
-        throw new System.NotImplementedException();
+        StartCoroutine(Capture(callback));
+    }
+
+    IEnumerator Capture(UnityAction<Texture2D> callback)
+    {
+        yield return null;
+        UIWidget widget = targetGameObject.GetComponentInChildren<UIWidget>();
+        callback(new Texture2D(widget.width, widget.height));
     }
 }

@@ -1,12 +1,29 @@
+using System;
 using UnityEngine;
 
 /// <summary>
-/// Success effect that reports when it has finished.
+/// Success effect: it plays when it is switched on and reports when it has finished.
 /// </summary>
 public class SuccessEffect : MonoBehaviour
 {
-    public void SetFinishCallBack(System.Action callback)
+    const float EffectTime = 2;
+    Action mFinishCallBack;
+
+    void OnEnable()
     {
-        throw new System.NotImplementedException();
+        Invoke("OnEffectFinish", EffectTime);
+    }
+
+    void OnEffectFinish()
+    {
+        if (mFinishCallBack != null)
+        {
+            mFinishCallBack();
+        }
+    }
+
+    public void SetFinishCallBack(Action callback)
+    {
+        mFinishCallBack = callback;
     }
 }
