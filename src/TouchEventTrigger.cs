@@ -12,13 +12,48 @@ public class TouchEventTrigger : MonoBehaviour
     public TouchDelegate onTouchMoved;
     public TouchDelegate onTouchEnded;
 
+    bool mBroken;
+
     public static TouchEventTrigger GetTrigger(GameObject go)
     {
-        throw new System.NotImplementedException();
+        TouchEventTrigger trigger = go.GetComponent<TouchEventTrigger>();
+        if (trigger == null)
+        {
+            trigger = go.AddComponent<TouchEventTrigger>();
+        }
+        return trigger;
     }
 
+    // The current touch reports nothing more; the next press starts afresh.
     public void BreakMovedAndEnded()
     {
-        throw new System.NotImplementedException();
+        mBroken = true;
+    }
+
+    // UICamera sends the press, the drags and the release to the collider where the touch began.
+    void OnPress(bool pressed)
+    {
+        if (pressed)
+        {
+            mBroken = false;
+            Send(onTouchBegan);
+        }
+        else
+        {
+            Send(onTouchEnded);
+        }
+    }
+
+    void OnDrag(Vector2 delta)
+    {
+        Send(onTouchMoved);
+    }
+
+    void Send(TouchDelegate handler)
+    {
+        if (!mBroken && handler != null)
+        {
+            handler(gameObject, new TouchEventData { worldPosition = UICamera.lastWorldPosition, trigger = this });
+        }
     }
 }
