@@ -10,6 +10,9 @@ namespace DG.Tweening
     {
         public static T SetId<T>(this T t, object objectId) where T : Tween => Set(t, x => x.mId = objectId);
 
+        // A tween whose target is destroyed stops.
+        public static T SetTarget<T>(this T t, object target) where T : Tween => Set(t, x => x.mTarget = target as UnityEngine.Object);
+
         public static T SetEase<T>(this T t, Ease ease) where T : Tween => Set(t, x => x.mEase = ease);
 
         // -1 loops forever (not inside a sequence); 0 counts as 1, as in DOTween.

@@ -147,8 +147,34 @@ public class UIPanel : UIRect
     }
 }
 
+// A horizontal scroll view: scrolling moves its transform and shifts its panel's clipOffset the
+// other way, so the clipped area stays put while the content moves.
 public class UIScrollView : MonoBehaviour
 {
+    // 0 shows the left end of the content, 1 the right end (NGUI's drag amount); y is not scrolled.
+    public void SetDragAmount(float x, float y, bool updateScrollbars)
+    {
+        float min = float.MaxValue;
+        float max = float.MinValue;
+        foreach (UIWidget widget in gameObject.GetComponentsInChildren<UIWidget>())
+        {
+            float center = transform.InverseTransformPoint(widget.transform.position).x;
+            min = System.Math.Min(min, center - widget.width / 2f);
+            max = System.Math.Max(max, center + widget.width / 2f);
+        }
+        if (min >= max)
+        {
+            return;
+        }
+        UIPanel panel = GetComponent<UIPanel>();
+        // SetRect's x and y are the clipped area's centre, as in NGUI.
+        float half = panel.mRect.width / 2;
+        float offset = min + half + (max - min - 2 * half) * x - panel.mRect.x;
+        Vector3 position = transform.localPosition;
+        position.x -= offset - panel.clipOffset.x;
+        transform.localPosition = position;
+        panel.clipOffset = new Vector2(offset, panel.clipOffset.y);
+    }
 }
 
 public class UIWidgetContainer : MonoBehaviour

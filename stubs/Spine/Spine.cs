@@ -1,7 +1,7 @@
 // A plain stand-in for the Spine runtime (Spine, Spine.Unity): an animation clock with no
 // skeleton data and no rendering. Each animation lasts a duration, 1 s unless the host sets one
 // (UnityHost.SetAnimationDuration); Complete fires when an entry ends, and at each loop of a
-// looping one.
+// looping one. An entry that starts playing is listed in UnityHost.Events as "spine obj animation".
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -51,6 +51,15 @@ namespace Spine
         readonly Dictionary<int, List<TrackEntry>> mTracks = new Dictionary<int, List<TrackEntry>>();
 
         public event TrackEntryDelegate Complete;
+        internal Component mOwner;
+
+        void Played(TrackEntry entry)
+        {
+            if (mOwner != null)
+            {
+                UnityHost.Trace("spine " + mOwner.name + " " + entry.animation.name);
+            }
+        }
 
         List<TrackEntry> Track(int index)
         {
@@ -68,6 +77,7 @@ namespace Spine
             List<TrackEntry> track = Track(trackIndex);
             track.Clear();
             track.Add(entry);
+            Played(entry);
             return entry;
         }
 
@@ -81,6 +91,10 @@ namespace Spine
             {
                 TrackEntry last = track[track.Count - 1];
                 entry.mDelay = delay <= 0 ? last.animation.duration + delay : delay;
+            }
+            else
+            {
+                Played(entry);
             }
             track.Add(entry);
             return entry;
@@ -124,6 +138,7 @@ namespace Spine
                     TrackEntry next = track[1];
                     next.mTime = entry.mTime - next.mDelay;
                     track.RemoveAt(0);
+                    Played(next);
                 }
             }
         }
@@ -172,11 +187,16 @@ namespace Spine.Unity
     {
         [System.NonSerialized] public AnimationState state = new AnimationState();
 
+        public SkeletonAnimation()
+        {
+            state.mOwner = this;
+        }
+
         public override void Initialize(bool overwrite)
         {
             if (overwrite)
             {
-                state = new AnimationState();
+                state = new AnimationState { mOwner = this };
             }
             base.Initialize(overwrite);
         }
