@@ -72,9 +72,12 @@ public static class CandyUtils
         return particle;
     }
 
+    // The object sits at its parent's origin, unrotated and at its own size.
     public static void ResetTransform(GameObject go)
     {
-        throw new System.NotImplementedException();
+        go.transform.localPosition = Vector3.zero;
+        go.transform.localEulerAngles = Vector3.zero;
+        go.transform.localScale = Vector3.one;
     }
 
     public static bool CheckItemLock(GameObject go)

@@ -398,7 +398,7 @@ namespace UnityEngine
             set { mLocalScale = value; }
         }
 
-        internal Vector3 localEulerAngles
+        public Vector3 localEulerAngles
         {
             get { return mLocalEuler; }
             set { mLocalEuler = value; }
