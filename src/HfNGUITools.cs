@@ -8,7 +8,11 @@ public static class HfNGUITools
 {
     public static void ChangeUISprite(UISprite sprite, string spriteName, bool makePixelPerfect)
     {
-        throw new System.NotImplementedException();
+        sprite.spriteName = spriteName;
+        if (makePixelPerfect)
+        {
+            sprite.MakePixelPerfect();
+        }
     }
 
     public static bool IsTransparentPixelUISpriteAtPoint(UISprite sprite, Vector3 worldPoint, float threshold)

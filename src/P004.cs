@@ -704,9 +704,9 @@ public class P004 : PBase {
 	{
 		GameObject ghost = GameObject.Instantiate(Resources.Load<GameObject>("UI/P003Ghost1/Prefabs/ghost" + Random.Range(1, 7).ToString()), parent, false);
 		SkeletonAnimation skeMain = ghost.GetComponent<SkeletonAnimation>();
-		skeMain.state.SetAnimation(0, "aniRun", true);
 		skeMain.initialFlipX = true;
 		skeMain.Initialize(true);
+		skeMain.state.SetAnimation(0, "aniRun", true);
 
 		GameObject ghostIn = GameObject.Instantiate(Resources.Load<GameObject>("Particles/p003_ghostIn" + HfUtils.GetNumberIntFromString(ghost.name)), m_GameNode.transform, false);
 		ghostIn.transform.position = ghost.transform.position;

@@ -49,6 +49,27 @@ public static class P003Scene
         UnityHost.RegisterScene("P102MainTraining", delegate { });
     }
 
+    // The art both ghost pages look up: the game node, the candy between its ray followers and
+    // end points, and the spawn points in a row.
+    public static GameObject Art(dynamic page, int points)
+    {
+        GameObject art = new GameObject("Art");
+        page.m_GameNode = TitleScene.Child(art, "gameNode");
+        GameObject candyNode = TitleScene.Child(art, "candyNode", 0, -3);
+        page.m_Candy = TitleScene.Child(candyNode, "candy");
+        page.m_Candy.AddComponent<Animator>();
+        page.m_RayFollowerL = TitleScene.Child(candyNode, "followerL", -1, 0);
+        page.m_RayFollowerR = TitleScene.Child(candyNode, "followerR", 1, 0);
+        page.m_RayEndPoint1 = TitleScene.Child(candyNode, "endPoint1");
+        page.m_RayEndPoint2 = TitleScene.Child(candyNode, "endPoint2");
+        page.m_GhostPostionTransfomList = new List<Transform>();
+        for (int i = 0; i < points; i++)
+        {
+            page.m_GhostPostionTransfomList.Add(TitleScene.Child(art, "pos" + i, i * 2 - points + 1, 2).transform);
+        }
+        return art;
+    }
+
     static void Build(P003.ConfigInfo[] waves)
     {
         P003 page = new GameObject("PBase").AddComponent<P003>();
@@ -61,20 +82,7 @@ public static class P003Scene
         page.m_UI_Number = TitleScene.Child(ui, "number");
         page.m_UI_Number.AddComponent<UILabel>();
 
-        GameObject art = new GameObject("Art");
-        page.m_GameNode = TitleScene.Child(art, "gameNode");
-        GameObject candyNode = TitleScene.Child(art, "candyNode", 0, -3);
-        page.m_Candy = TitleScene.Child(candyNode, "candy");
-        page.m_Candy.AddComponent<Animator>();
-        page.m_RayFollowerL = TitleScene.Child(candyNode, "followerL", -1, 0);
-        page.m_RayFollowerR = TitleScene.Child(candyNode, "followerR", 1, 0);
-        page.m_RayEndPoint1 = TitleScene.Child(candyNode, "endPoint1");
-        page.m_RayEndPoint2 = TitleScene.Child(candyNode, "endPoint2");
-        page.m_GhostPostionTransfomList = new List<Transform>();
-        for (int i = 0; i < 8; i++)
-        {
-            page.m_GhostPostionTransfomList.Add(TitleScene.Child(art, "pos" + i, i * 2 - 7, 2).transform);
-        }
+        GameObject art = Art(page, 8);
         // Drawn over the ghosts: while it shows, its trigger takes every tap.
         page.m_HintMask = TitleScene.Child(art, "hintMask");
         page.m_HintMask.AddComponent<SpriteRenderer>();

@@ -205,9 +205,20 @@ namespace UnityEngine
             UnityHost.Trace("animator " + name + " " + stateName);
         }
 
+        // The controller's state behaviours, which the host attaches (UnityHost.AddStateBehaviour):
+        // each enters its state when its trigger is set.
+        internal List<KeyValuePair<string, StateMachineBehaviour>> mStateBehaviours = new List<KeyValuePair<string, StateMachineBehaviour>>();
+
         public void SetTrigger(string name)
         {
             UnityHost.Trace("animator " + this.name + " trigger " + name);
+            foreach (KeyValuePair<string, StateMachineBehaviour> state in mStateBehaviours)
+            {
+                if (state.Key == name)
+                {
+                    state.Value.OnStateEnter(this, new AnimatorStateInfo(), 0);
+                }
+            }
         }
     }
 

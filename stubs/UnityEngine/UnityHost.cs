@@ -125,6 +125,12 @@ namespace UnityEngine
             target.SendMessage(method, argument);
         }
 
+        // A state behaviour of the animator's controller, on the state that the trigger enters.
+        public static void AddStateBehaviour(Animator animator, string trigger, StateMachineBehaviour behaviour)
+        {
+            animator.mStateBehaviours.Add(new KeyValuePair<string, StateMachineBehaviour>(trigger, behaviour));
+        }
+
         public static TimelineAsset Timeline(double duration, params string[] trackNames)
         {
             TimelineAsset timeline = new TimelineAsset { mDuration = duration };
