@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 
@@ -50,9 +51,25 @@ public static class CandyUtils
         File.WriteAllBytes(Path.Combine(Application.persistentDataPath, name + ".png"), tex.EncodeToPNG());
     }
 
+    // Label texts by key: English, then Chinese.
+    static readonly Dictionary<string, string[]> mLabelTexts = new Dictionary<string, string[]>
+    {
+        { "tips1Text", new[] { "Touch the screen, and the candy flies to your finger!", "点击屏幕，糖果会飞向你的手指！" } },
+        { "tips2Text", new[] { "Slide up to fly over the building!", "向上滑动，飞过大楼！" } },
+        { "tutorial", new[] { "Touch to move the candy, and dodge the ufo's balls!", "点击屏幕移动糖果，躲开飞碟的炮弹！" } },
+        { "snapshot:share", new[] { "Share", "分享" } },
+        { "snapshot:email", new[] { "Email", "邮件" } },
+        { "snapshot:photos", new[] { "Photos", "相册" } }
+    };
+
+    // The object's label gets the text of the key its name holds (after a leading "@").
     public static void AutoSetLabel(GameObject go)
     {
-        throw new System.NotImplementedException();
+        string[] texts;
+        if (mLabelTexts.TryGetValue(go.name.TrimStart('@'), out texts))
+        {
+            go.GetComponent<UILabel>().text = texts[IsChinese() ? 1 : 0];
+        }
     }
 
     public static bool IsChinese()

@@ -80,6 +80,7 @@ public class FingerCircleTip : TipActionBase
         StopTip();
         this.gameObject.transform.DOKill(false);
         sp.DOKill(false);
+        isPlaying = false;
 
 
         // Leaves the finger hidden at its start point so the next play begins from the same place.

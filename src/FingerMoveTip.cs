@@ -1,21 +1,57 @@
+using DG.Tweening;
 using UnityEngine;
 
 /// <summary>
 /// Finger hint that moves from a start position to an end position, like FingerCircleTip does
-/// along a circle.
+/// along a circle. Both positions are in world space and are read each time the tip plays.
 /// </summary>
-public class FingerMoveTip : MonoBehaviour
+public class FingerMoveTip : TipActionBase
 {
     public Vector3 startPos;
     public Vector3 endPos;
+    UISprite sp;
+
+    void Awake()
+    {
+        sp = gameObject.GetComponent<UISprite>();
+        sp.alpha = 0;
+        transform.position = startPos;
+    }
+
+    // Fades in at the start, moves to the end in `duration` seconds and fades out, `tipCount`
+    // times; with repeatForver it plays again after restartDelay.
+    protected override void MainAction()
+    {
+        s2 = DOTween.Sequence();
+        s2.AppendCallback(() => {
+            transform.position = startPos;
+            sp.alpha = 0;
+        });
+        s2.Append(DOTween.ToAlpha(() => sp.color, x => sp.color = x, 1, .2f));
+        s2.Append(transform.DOMove(endPos, duration));
+        s2.Append(DOTween.ToAlpha(() => sp.color, x => sp.color = x, 0, .2f));
+        s2.SetLoops(tipCount);
+        s2.OnComplete(() => {
+            if (repeatForver)
+            {
+                s3 = DOTween.Sequence();
+                s3.AppendInterval(restartDelay);
+                s3.OnComplete(MainAction);
+            }
+        });
+    }
 
     public void PlayFingerTip()
     {
-        throw new System.NotImplementedException();
+        PlayTip();
     }
 
+    // Leaves the finger hidden at its start point.
     public void StopFingerTip()
     {
-        throw new System.NotImplementedException();
+        StopTip();
+        transform.DOKill(false);
+        sp.alpha = 0;
+        transform.position = startPos;
     }
 }

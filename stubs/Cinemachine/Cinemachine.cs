@@ -1,5 +1,5 @@
 // A plain stand-in for Cinemachine 2 (namespace Cinemachine): virtual cameras and their components
-// are plain behaviours; nothing moves a camera.
+// are plain behaviours; a virtual camera with a Follow target centres the main camera on it.
 using UnityEngine;
 
 namespace Cinemachine
@@ -18,6 +18,18 @@ namespace Cinemachine
 
     public class CinemachineVirtualCamera : CinemachineVirtualCameraBase
     {
+        // The target the main camera centres on, as the scene sets it.
+        public Transform Follow { get; set; }
+
+        void LateUpdate()
+        {
+            Camera camera = Camera.main;
+            if (Follow != null && camera != null)
+            {
+                camera.transform.position = new Vector3(Follow.position.x, Follow.position.y, camera.transform.position.z);
+            }
+        }
+
         public T GetCinemachineComponent<T>() where T : CinemachineComponentBase
         {
             return GetComponentInChildren<T>();

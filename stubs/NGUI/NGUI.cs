@@ -205,6 +205,12 @@ public class UICamera : MonoBehaviour
     static Vector3 sLast;
     public static Vector3 lastWorldPosition;
 
+    // Touches down on a collider: the pointer is one touch.
+    public static int touchCount
+    {
+        get { return sPressed != null ? 1 : 0; }
+    }
+
     void OnEnable()
     {
         sCameras.Add(this);

@@ -238,6 +238,7 @@ namespace UnityEngine
         public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
         public static float Max(float a, float b) { return a > b ? a : b; }
         public static float Abs(float f) { return Math.Abs(f); }
+        public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
 
         // Unity's Sign answers 1 for zero.
         public static float Sign(float f)
