@@ -23,7 +23,7 @@ public class P014Makepaper1 : PBase
     public int mLastPaperTypeIndex;
     private List<Texture2D> mLastFiveTexture2D;
     private List<string> mLastFiveTexture2DName;
-    private List<GameObject> mPaperPhotoPos;
+    public List<GameObject> mPaperPhotoPos;
     public UISprite LoadingWhite;
     private bool mDoChangeFade;
     private bool mDoTouchingFade;

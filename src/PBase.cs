@@ -102,7 +102,7 @@ public abstract class PBase : MonoBehaviour
         }
     }
 
-    protected void HideNextBtn()
+    public void HideNextBtn()
     {
         if (mNextBtn != null)
         {
