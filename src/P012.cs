@@ -816,6 +816,8 @@ public class P012 : PBase
         {
             Debug.LogWarning("The ballInfosList of PB does not contain this index!");
             Destroy(initiativeObj);
+            // Destroy waits for the end of the frame: the shot leaves the shoot point now.
+            initiativeObj.transform.parent = null;
             CreateDynamicBall();
             P012Ball initiativeObjCom = initiativeObj.GetComponent<P012Ball>();
             initiativeObjCom.status = P012Ball.BallStatus.DESTROY;

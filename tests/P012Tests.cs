@@ -1,0 +1,236 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class P012Tests
+{
+    public P012Tests()
+    {
+        UnityHost.Reset();
+    }
+
+    // The training menu's icon 12: the boss drops in, the first round starts and a ball is in hand.
+    static P012 Start()
+    {
+        P012Scene.Register();
+        Singleton<GameManager>.Instance.SetGameInfo(PageNumber.P012, GameManager.GameType.Training);
+        Singleton<GameManager>.Instance.PlayOrFinishGame();
+        UnityHost.Run(11);
+        return Object.FindObjectOfType<P012>();
+    }
+
+    static void Buy()
+    {
+        SoltaRex.SetInAppPurchased(StoreTemplate.Tem("GetAll").IapId, true);
+        Store.NotifyPurchasedCallback();
+    }
+
+    // A drag on the touch area from the shoot point toward the target, released there.
+    static void Aim(P012 page, Vector3 target, bool release = true)
+    {
+        Vector3 from = page.m_ShootPoint.transform.position;
+        Vector3 direction = (target - from).normalized;
+        UnityHost.Press(from + direction);
+        UnityHost.Move(from + direction * 2);
+        if (release)
+        {
+            UnityHost.Release(from + direction * 2);
+        }
+    }
+
+    // Lands the held ball, as a shot touching a grid ball would, in the free slot where it does
+    // most: next to the core, else where it pops most, else beside most of its colour.
+    static void Play(P012 page)
+    {
+        PuzzleBobble pb = page.m_PB;
+        GameObject ball = page.m_BallFollower.transform.GetChild(0).gameObject;
+        string tag = ball.GetComponent<P012Ball>().tag;
+        int best = -1, bestScore = -1, passive = -1;
+        foreach (PuzzleBobble.BallInfo slot in pb.ballInfosList)
+        {
+            List<int> ring = new List<int>();
+            pb.GetBallInfoIndexListInTheRing(slot.indexInList, 1, ref ring);
+            int next = ring.FindIndex(i => pb.ballInfosList[i].userData != null);
+            if (slot.userData != null || next < 0)
+            {
+                continue;
+            }
+            int score = ring.Exists(i => pb.ballInfosList[i].isTop) ? 1000 : 10 * Popped(pb, tag, slot.indexInList) + ring.Count(i => pb.ballInfosList[i].tag == tag);
+            if (score > bestScore)
+            {
+                best = slot.indexInList;
+                bestScore = score;
+                passive = ring[next];
+            }
+        }
+        PuzzleBobble.BallInfo target = pb.ballInfosList[best];
+        ball.transform.position = page.m_BobbleNode.transform.TransformPoint(new Vector3(target.columnIndex + (target.isWiderRow ? 0 : 0.5f), target.rowIndex * 0.5f / Mathf.Tan(Mathf.PI / 6)));
+        page.InsertDynamicBall(ball, (GameObject)pb.ballInfosList[passive].userData);
+    }
+
+    static int Popped(PuzzleBobble pb, string tag, int index)
+    {
+        PuzzleBobble copy = PuzzleBobble.Create(15, true);
+        foreach (PuzzleBobble.BallInfo b in pb.ballInfosList)
+        {
+            copy.AddOneStaticBallInfo(new PuzzleBobble.BallInfo { tag = b.tag, userData = b.userData, isTop = b.isTop });
+        }
+        int popped = 0;
+        copy.InsertDynamicBallInfo(tag, tag, index, (p, t, o, matched, fall) => popped = matched.Count);
+        return popped;
+    }
+
+    [Fact]
+    public void AfterThePurchaseAnAimedShotNextToTheCoreHitsTheBossAndTheLastHitEndsTheGame()
+    {
+        P012 page = Start();
+        Vector3 core = page.m_BossNode.transform.position;
+        UITexture bar = page.m_UI_Bar.transform.Find("bar").GetComponent<UITexture>();
+        Assert.Equal(new Vector3(0, 1, 0), core);
+        Assert.Equal(1, bar.fillAmount);
+        Assert.Single(HfUtils.GetChildren(page.m_BallFollower.transform));
+        Aim(page, core);
+        UnityHost.Run(1);
+        Assert.DoesNotContain("sound p011_throwPop", UnityHost.Events);
+
+        Buy();
+        // Aimed at the right wall, the dots bounce back toward the left.
+        Aim(page, page.m_ShootPoint.transform.position + new Vector3(2, 1, 0), false);
+        List<float> dots = HfUtils.GetChildren(page.m_DotsNode.transform).ConvertAll(t => t.position.x);
+        Assert.InRange(dots.Max(), 7, 7.5f);
+        Assert.InRange(dots.Min(), -7.5f, -7);
+        UnityHost.Move(core);
+        UnityHost.Release(core);
+        Assert.Empty(HfUtils.GetChildren(page.m_DotsNode.transform));
+        UnityHost.Run(1);
+        Assert.Contains("sound p011_throwPop", UnityHost.Events);
+        Assert.Equal(0.75f, bar.fillAmount, 3);
+
+        // The next round rings the core with 12 bubbles; a way to it has to be popped.
+        UnityHost.Run(7);
+        Assert.Equal(12, page.m_PB.ballInfosList.Count(b => !string.IsNullOrEmpty(b.tag)));
+        for (int i = 0; page.m_HitCount > 0; i++)
+        {
+            Assert.True(i < 80);
+            UnityHost.Run(0.5f);
+            if (page.m_BallFollower.transform.childCount > 0)
+            {
+                Play(page);
+            }
+        }
+        UnityHost.Run(1);
+        Assert.Equal(0, bar.fillAmount, 3);
+        UnityHost.Run(9);
+        Assert.Contains("sound win", UnityHost.Events);
+        Assert.True(Singleton<GameManager>.Instance.P011Time > 0);
+        Assert.Equal("P102MainTraining", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void AShotWhoseNeighbourIsOffTheGridIsDroppedAndANewBallComes()
+    {
+        Buy();
+        P012 page = Start();
+        // A bubble in the bottom row, as a summon places one.
+        GameObject edge = Object.Instantiate(Resources.Load<GameObject>(P012Scene.Prefabs + "red"), page.m_BobbleNode.transform, false);
+        edge.transform.localPosition = new Vector3(7, 0, 0);
+        edge.GetComponent<P012Ball>().status = P012Ball.BallStatus.INSERT;
+        page.m_PB.ballInfosList[7].tag = "red";
+        page.m_PB.ballInfosList[7].userData = edge;
+        GameObject shot = page.m_BallFollower.transform.GetChild(0).gameObject;
+        // The board spins: the shot goes up when the bubble passes below the core.
+        while (Mathf.Abs(edge.transform.position.x) > 0.2f || edge.transform.position.y > 0)
+        {
+            UnityHost.Frame();
+        }
+        Aim(page, edge.transform.position);
+        UnityHost.Run(1);
+        Assert.True(shot == null);
+        Assert.Same(edge, page.m_PB.ballInfosList[7].userData);
+        Assert.Single(HfUtils.GetChildren(page.m_BallFollower.transform));
+        Aim(page, edge.transform.position + new Vector3(0, 3, 0));
+        Assert.Equal(2, UnityHost.Events.Count(e => e == "sound p011_throwPop"));
+    }
+
+    // The page's grid: 247 blank slots, the core's ring marked isTop.
+    static PuzzleBobble Grid()
+    {
+        PuzzleBobble pb = PuzzleBobble.Create(15, true);
+        for (int i = 0; i < 247; i++)
+        {
+            pb.AddOneStaticBallInfo(new PuzzleBobble.BallInfo { tag = "" });
+        }
+        List<int> core = new List<int>();
+        pb.GetBallInfoIndexListInTheRing(123, 1, ref core);
+        core.ForEach(i => pb.ballInfosList[i].isTop = true);
+        return pb;
+    }
+
+    static void Put(PuzzleBobble pb, int index, string tag)
+    {
+        pb.ballInfosList[index].tag = tag;
+        pb.ballInfosList[index].userData = index.ToString();
+    }
+
+    // The matched and falling slots' former objects, from inserting the tag at the slot.
+    static string Insert(PuzzleBobble pb, int index, string tag)
+    {
+        string result = null;
+        pb.InsertDynamicBallInfo(tag, index.ToString(), index, (p, t, o, matched, fall) =>
+            result = string.Join(" ", matched.Cast<string>().OrderBy(int.Parse)) + " / " + string.Join(" ", fall.Cast<string>()));
+        return result;
+    }
+
+    static string Ring(PuzzleBobble pb, int index, int n)
+    {
+        List<int> ring = new List<int>();
+        pb.GetBallInfoIndexListInTheRing(index, n, ref ring);
+        return string.Join(" ", ring);
+    }
+
+    [Fact]
+    public void RowsAlternate15And14WideFromTheBottomAndNeighboursAreMinusOneOffTheGrid()
+    {
+        PuzzleBobble pb = Grid();
+        Assert.Equal(247, pb.ballInfosList.Count);
+        Assert.Equal(new[] { "0 0 True", "0 14 True", "1 0 False", "1 13 False", "2 0 True", "8 7 True", "16 14 True" },
+            new[] { 0, 14, 15, 28, 29, 123, 246 }.Select(i => pb.ballInfosList[i]).Select(b => b.rowIndex + " " + b.columnIndex + " " + b.isWiderRow));
+
+        System.Func<int, string> around = i => string.Join(" ", pb.GetLeftBallInfoIndex(i), pb.GetRightBallInfoIndex(i), pb.GetLeftUpBallInfoIndex(i),
+            pb.GetRightUpBallInfoIndex(i), pb.GetLeftDownBallInfoIndex(i), pb.GetRightDownBallInfoIndex(i));
+        Assert.Equal("122 124 137 138 108 109", around(123));
+        Assert.Equal("-1 1 -1 15 -1 -1", around(0));
+        Assert.Equal("13 -1 28 -1 -1 -1", around(14));
+        Assert.Equal("-1 16 29 30 0 1", around(15));
+        Assert.Equal("27 -1 42 43 13 14", around(28));
+        Assert.Equal("245 -1 -1 -1 231 -1", around(246));
+
+        Assert.Equal("108 109 122 123 124 137 138", Ring(pb, 123, 1));
+        Assert.Equal(new[] { 19, 37 }, new[] { 2, 3 }.Select(n => Ring(pb, 123, n).Split(' ').Length));
+        Assert.Equal(37 - 15, Ring(pb, 7, 3).Split(' ').Length);
+    }
+
+    [Fact]
+    public void ThreeOfATagPopTwoDoNotBallsCutOffFallAndABombClearsAroundIt()
+    {
+        PuzzleBobble pb = Grid();
+        Put(pb, 93, "red");
+        Put(pb, 79, "green");
+        Assert.Equal(" / ", Insert(pb, 94, "red"));
+        Assert.Equal("red", pb.ballInfosList[94].tag);
+        Assert.Equal(94, pb.GetBallInfoIndex(pb.ballInfosList[94].userData));
+        Assert.Equal("93 94 95 / 79", Insert(pb, 95, "red"));
+        Assert.All(new[] { 79, 93, 94, 95 }, i => Assert.True(pb.ballInfosList[i].tag == "" && pb.ballInfosList[i].userData == null));
+        Assert.Equal(-1, pb.GetBallInfoIndex("94"));
+
+        Put(pb, 92, "yellow");
+        Put(pb, 93, "red");
+        Put(pb, 95, "green");
+        Put(pb, 80, "purple");
+        Assert.Equal("80 93 94 95 / 92", Insert(pb, 94, "bomb"));
+        Assert.True(pb.ballInfosList[109].isTop);
+        Assert.Equal(0, pb.ballInfosList.Count(b => b.tag != ""));
+    }
+}
