@@ -80,8 +80,9 @@ public static class CandyUtils
         go.transform.localScale = Vector3.one;
     }
 
+    // Whether the item's LockObject still locks it.
     public static bool CheckItemLock(GameObject go)
     {
-        throw new System.NotImplementedException();
+        return go.GetComponent<LockObject>().IsLocked;
     }
 }

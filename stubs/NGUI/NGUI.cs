@@ -107,6 +107,8 @@ public abstract class UIBasicSprite : UIWidget
 public class UISprite : UIBasicSprite
 {
     public string spriteName { get; set; }
+    // The atlas is not here: the host sets the sprite's own texture, which fills the widget.
+    public Texture mainTexture { get; set; }
 }
 
 public class UITexture : UIBasicSprite
@@ -145,12 +147,37 @@ public class UIPanel : UIRect
     {
         mRect = new Rect(x, y, width, height);
     }
+
+    // The clipped area's corners: bottom left, top left, top right, bottom right.
+    public Vector3[] worldCorners
+    {
+        get
+        {
+            float x = mRect.x + clipOffset.x;
+            float y = mRect.y + clipOffset.y;
+            float w = mRect.width / 2;
+            float h = mRect.height / 2;
+            return new[]
+            {
+                transform.TransformPoint(new Vector3(x - w, y - h)), transform.TransformPoint(new Vector3(x - w, y + h)),
+                transform.TransformPoint(new Vector3(x + w, y + h)), transform.TransformPoint(new Vector3(x + w, y - h))
+            };
+        }
+    }
 }
 
 // A horizontal scroll view: scrolling moves its transform and shifts its panel's clipOffset the
 // other way, so the clipped area stays put while the content moves.
 public class UIScrollView : MonoBehaviour
 {
+    // Moves the content by a local offset, the clipped area staying put.
+    public void MoveRelative(Vector3 relative)
+    {
+        transform.localPosition += relative;
+        UIPanel panel = GetComponent<UIPanel>();
+        panel.clipOffset = new Vector2(panel.clipOffset.x - relative.x, panel.clipOffset.y - relative.y);
+    }
+
     // 0 shows the left end of the content, 1 the right end (NGUI's drag amount); y is not scrolled.
     public void SetDragAmount(float x, float y, bool updateScrollbars)
     {

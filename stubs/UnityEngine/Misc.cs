@@ -400,6 +400,23 @@ namespace UnityEngine
             return true;
         }
 
+        // y counts from the bottom row, as in Unity.
+        public Color GetPixel(int x, int y)
+        {
+            int i = ((height - 1 - y) * width + x) * 4;
+            return new Color(mPixels[i] / 255f, mPixels[i + 1] / 255f, mPixels[i + 2] / 255f, mPixels[i + 3] / 255f);
+        }
+
+        public void SetPixel(int x, int y, Color color)
+        {
+            int i = ((height - 1 - y) * width + x) * 4;
+            float[] channels = { color.r, color.g, color.b, color.a };
+            for (int c = 0; c < 4; c++)
+            {
+                mPixels[i + c] = (byte)Mathf.Clamp(channels[c] * 255 + 0.5f, 0, 255);
+            }
+        }
+
         static void BigEndian(byte[] b, int at, int v)
         {
             b[at] = (byte)(v >> 24);
