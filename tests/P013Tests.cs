@@ -1,3 +1,4 @@
+using static TitleScene;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -12,11 +13,6 @@ public class P013Tests
     {
         UnityHost.Reset();
         P013Scene.Register();
-    }
-
-    static GameObject UI(string name)
-    {
-        return CandyUtils.FindGameObject("UI Root", name);
     }
 
     static P013 Page

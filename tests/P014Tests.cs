@@ -1,3 +1,4 @@
+using static TitleScene;
 using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -12,11 +13,6 @@ public class P014Tests
         P014Scene.Register();
         UnityHost.RegisterScene("P015Makepaper2", delegate { });
         Singleton<GameManager>.Instance.SetGetBonusToday();
-    }
-
-    static GameObject UI(string name)
-    {
-        return CandyUtils.FindGameObject("UI Root", name);
     }
 
     static void TakePhotos(int count)

@@ -1,3 +1,4 @@
+using static TitleScene;
 using UnityEngine;
 using UnityEngine.Playables;
 using UnityEngine.SceneManagement;
@@ -15,11 +16,6 @@ public class P101Tests
         {
             UnityHost.RegisterScene(scene, delegate { });
         }
-    }
-
-    static GameObject UI(string name)
-    {
-        return CandyUtils.FindGameObject("UI Root", name);
     }
 
     static GameObject Art(string name)

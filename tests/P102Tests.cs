@@ -1,3 +1,4 @@
+using static TitleScene;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -12,11 +13,6 @@ public class P102Tests
         UnityHost.Reset();
         mGameManager = Singleton<GameManager>.Instance;
         P102Scene.Register();
-    }
-
-    static GameObject UI(string name)
-    {
-        return CandyUtils.FindGameObject("UI Root", name);
     }
 
     [Fact]

@@ -16,6 +16,12 @@ public static class TitleScene
         return go;
     }
 
+    // An object under UI Root, found by name.
+    public static GameObject UI(string name)
+    {
+        return CandyUtils.FindGameObject("UI Root", name);
+    }
+
     // A UI root with the camera whose UICamera dispatches taps.
     public static GameObject UIRoot()
     {

@@ -197,10 +197,7 @@ public class UIScrollView : MonoBehaviour
         // SetRect's x and y are the clipped area's centre, as in NGUI.
         float half = panel.mRect.width / 2;
         float offset = min + half + (max - min - 2 * half) * x - panel.mRect.x;
-        Vector3 position = transform.localPosition;
-        position.x -= offset - panel.clipOffset.x;
-        transform.localPosition = position;
-        panel.clipOffset = new Vector2(offset, panel.clipOffset.y);
+        MoveRelative(new Vector3(panel.clipOffset.x - offset, 0, 0));
     }
 }
 
