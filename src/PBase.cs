@@ -74,11 +74,12 @@ public abstract class PBase : MonoBehaviour
         HideNextBtn();
     }
 
-    // Leaves the game without finishing it, back to the menu it was started from.
+    // Leaves the page without finishing it: the practice game being played goes back to the
+    // training menu, every other page to the hub.
     protected virtual void OnClickGoback()
     {
         GameManager.GameInfo info = Singleton<GameManager>.Instance.GetGameInfo();
-        PageNumber pageNumber = info != null && info.gameType == GameManager.GameType.Training ? PageNumber.P102 : PageNumber.P101;
+        PageNumber pageNumber = info != null && info.gameType == GameManager.GameType.Training && info.currentPageNumber == GetPageNum() ? PageNumber.P102 : PageNumber.P101;
         GotoScene(Singleton<GameManager>.Instance.GetSceneName(pageNumber), "Loading2");
     }
 

@@ -2,7 +2,7 @@ using Spine.Unity;
 using UnityEngine;
 
 // The host's part for the training menu: its scene, with the twelve game icons along the scroll
-// view and the candy.
+// view, the candy and the back button.
 public static class P102Scene
 {
     public static void Register()
@@ -23,6 +23,7 @@ public static class P102Scene
         TitleScene.Child(level, "heartNum").AddComponent<UILabel>();
         level.AddComponent<LevelUI>();
         TitleScene.Child(ui, "TouchMask").AddComponent<UIWidget>();
+        P101Scene.Button(TitleScene.Child(ui, "GameMenu"), "back", 450, 300);
         GameObject view = TitleScene.Child(ui, "Scroll View");
         view.AddComponent<UIPanel>();
         view.AddComponent<UIScrollView>();

@@ -48,6 +48,12 @@ public class P102Tests
         Assert.Equal(saved, UI("Scroll View").transform.localPosition.x);
         Assert.Equal(-saved, UI("Scroll View").GetComponent<UIPanel>().clipOffset.x);
         Assert.True(UI("Camera").GetComponent<UICamera>().enabled);
+
+        // The menu's back button leads to the hub.
+        UnityHost.Tap(UI("back"));
+        UnityHost.Run(2.5f);
+        Assert.Equal("P101Main", SceneManager.GetActiveScene().name);
+        Assert.Equal(PageNumber.P102, mGameManager.PrevPageNumber);
     }
 
     // Games before P005 are free; the others once the "GetAll" purchase is recorded.
