@@ -86,6 +86,7 @@ public static class P002FlyScene
         vcam.AddComponent<CinemachineBasicMultiChannelPerlin>();
         GameObject game = P101Scene.Button(art, "Game", 0, 0);
         game.GetComponent<BoxCollider2D>().size = new Vector2(40, 40);
+        game.GetComponent<BoxCollider2D>().isTrigger = true;
         game.GetComponent<UISprite>().depth = 0;
         TitleScene.Child(game, "ufo", 0, 3);
         TitleScene.Child(art, "Level");

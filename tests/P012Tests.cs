@@ -40,34 +40,64 @@ public class P012Tests
         }
     }
 
-    // Lands the held ball, as a shot touching a grid ball would, in the free slot where it does
-    // most: next to the core, else where it pops most, else beside most of its colour.
+    // Shoots the held ball at the free slot where it does most: next to the core, else where it
+    // pops most, else beside most of its colour. Only slots with a clear way from the shoot point
+    // count, and the aim leads the board's spin over the throw and the flight.
     static void Play(P012 page)
     {
         PuzzleBobble pb = page.m_PB;
-        GameObject ball = page.m_BallFollower.transform.GetChild(0).gameObject;
-        string tag = ball.GetComponent<P012Ball>().tag;
-        int best = -1, bestScore = -1, passive = -1;
+        Transform node = page.m_BobbleNode.transform;
+        Vector3 core = page.m_BossNode.transform.position;
+        Vector3 from = page.m_ShootPoint.transform.position;
+        float z = node.eulerAngles.z;
+        UnityHost.Frame();
+        float spin = ((node.eulerAngles.z - z + 540) % 360 - 180) / UnityHost.FrameTime * Mathf.PI / 180;
+        string tag = page.m_BallFollower.transform.GetChild(0).GetComponent<P012Ball>().tag;
+        System.Func<PuzzleBobble.BallInfo, float, Vector3> at = (slot, lead) =>
+        {
+            Vector3 p = node.TransformPoint(new Vector3(slot.columnIndex + (slot.isWiderRow ? 0 : 0.5f), slot.rowIndex * 0.5f / Mathf.Tan(Mathf.PI / 6))) - core;
+            float a = spin * (lead + 3 * UnityHost.FrameTime + 10f / 60);
+            return core + new Vector3(p.x * Mathf.Cos(a) - p.y * Mathf.Sin(a), p.x * Mathf.Sin(a) + p.y * Mathf.Cos(a));
+        };
+        Vector3 aim = Vector3.zero;
+        int bestScore = -1;
         foreach (PuzzleBobble.BallInfo slot in pb.ballInfosList)
         {
             List<int> ring = new List<int>();
             pb.GetBallInfoIndexListInTheRing(slot.indexInList, 1, ref ring);
-            int next = ring.FindIndex(i => pb.ballInfosList[i].userData != null);
-            if (slot.userData != null || next < 0)
+            if (slot.userData != null || !ring.Exists(i => pb.ballInfosList[i].userData != null))
+            {
+                continue;
+            }
+            float lead = Vector3.Distance(from, at(slot, 0)) / page.m_BallSpeed;
+            Vector3 target = at(slot, lead);
+            Vector3 way = target - from;
+            // The shot touches its slot's neighbours only at its end, and nothing else on its way.
+            if (!pb.ballInfosList.All(b =>
+            {
+                Vector3 q = b.userData == null ? from : at(b, lead);
+                return b.userData == null
+                    || Vector3.Distance(from + way * Mathf.Clamp01(Dot(q - from, way) / Dot(way, way)), q) > (ring.Contains(b.indexInList) ? 0.97f : 1.05f);
+            }))
             {
                 continue;
             }
             int score = ring.Exists(i => pb.ballInfosList[i].isTop) ? 1000 : 10 * Popped(pb, tag, slot.indexInList) + ring.Count(i => pb.ballInfosList[i].tag == tag);
             if (score > bestScore)
             {
-                best = slot.indexInList;
+                aim = target;
                 bestScore = score;
-                passive = ring[next];
             }
         }
-        PuzzleBobble.BallInfo target = pb.ballInfosList[best];
-        ball.transform.position = page.m_BobbleNode.transform.TransformPoint(new Vector3(target.columnIndex + (target.isWiderRow ? 0 : 0.5f), target.rowIndex * 0.5f / Mathf.Tan(Mathf.PI / 6)));
-        page.InsertDynamicBall(ball, (GameObject)pb.ballInfosList[passive].userData);
+        if (bestScore >= 0)
+        {
+            Aim(page, aim);
+        }
+    }
+
+    static float Dot(Vector3 a, Vector3 b)
+    {
+        return a.x * b.x + a.y * b.y;
     }
 
     static int Popped(PuzzleBobble pb, string tag, int index)
@@ -101,20 +131,39 @@ public class P012Tests
         List<float> dots = HfUtils.GetChildren(page.m_DotsNode.transform).ConvertAll(t => t.position.x);
         Assert.InRange(dots.Max(), 7, 7.5f);
         Assert.InRange(dots.Min(), -7.5f, -7);
-        UnityHost.Move(core);
-        UnityHost.Release(core);
+        // A bank shot off the right wall: released toward the core's mirror image, it bounces and
+        // sticks next to the core.
+        GameObject shot = page.m_BallFollower.transform.GetChild(0).gameObject;
+        Vector3 bank = new Vector3(14 - core.x, core.y, 0);
+        UnityHost.Move(bank);
+        UnityHost.Release(bank);
         Assert.Empty(HfUtils.GetChildren(page.m_DotsNode.transform));
-        UnityHost.Run(1);
+        float right = 0;
+        for (int i = 0; shot.transform.parent != page.m_BobbleNode.transform; i++)
+        {
+            Assert.True(i < 75);
+            UnityHost.Frame();
+            right = Mathf.Max(right, shot.transform.position.x);
+        }
+        Assert.InRange(right, 6.5f, 7.5f);
+        UnityHost.Run(0.5f);
         Assert.Contains("sound p011_throwPop", UnityHost.Events);
         Assert.Equal(0.75f, bar.fillAmount, 3);
 
-        // The next round rings the core with 12 bubbles; a way to it has to be popped.
+        // The next round rings the core with 12 bubbles and hands out the next ball; a way to the
+        // core has to be popped.
         UnityHost.Run(7);
         Assert.Equal(12, page.m_PB.ballInfosList.Count(b => !string.IsNullOrEmpty(b.tag)));
+        Assert.Single(HfUtils.GetChildren(page.m_BallFollower.transform));
         for (int i = 0; page.m_HitCount > 0; i++)
         {
-            Assert.True(i < 80);
-            UnityHost.Run(0.5f);
+            Assert.True(i < 200);
+            UnityHost.Run(0.1f);
+            // A new ball can be thrown 0.5 s after it is handed out.
+            if (page.m_BallFollower.transform.childCount > 0)
+            {
+                UnityHost.Run(0.5f);
+            }
             if (page.m_BallFollower.transform.childCount > 0)
             {
                 Play(page);

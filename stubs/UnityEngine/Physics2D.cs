@@ -1,6 +1,7 @@
 // Stand-in for Unity's 2D physics (UnityEngine): box, circle and polygon colliders in world space,
 // point and ray queries, rigidbodies moved by velocity and gravity on the fixed step, and the
-// trigger and collision enter messages. There is no collision response.
+// trigger and collision enter messages. A body bounces off a collider without one; there is no
+// other collision response.
 using System;
 using System.Collections.Generic;
 
@@ -185,12 +186,22 @@ namespace UnityEngine
             return inside;
         }
 
-        static float SegmentDistance(Vector3 p, Vector3 a, Vector3 b)
+        static float Dot(Vector3 a, Vector3 b)
+        {
+            return a.x * b.x + a.y * b.y;
+        }
+
+        static Vector3 ClosestOnSegment(Vector3 p, Vector3 a, Vector3 b)
         {
             Vector3 ab = b - a;
-            float len = ab.x * ab.x + ab.y * ab.y;
-            float t = len == 0 ? 0 : Mathf.Clamp01(((p.x - a.x) * ab.x + (p.y - a.y) * ab.y) / len);
-            return Vector3.Distance(new Vector3(p.x, p.y), new Vector3(a.x + ab.x * t, a.y + ab.y * t));
+            float len = Dot(ab, ab);
+            float t = len == 0 ? 0 : Mathf.Clamp01(Dot(p - a, ab) / len);
+            return new Vector3(a.x + ab.x * t, a.y + ab.y * t);
+        }
+
+        static float SegmentDistance(Vector3 p, Vector3 a, Vector3 b)
+        {
+            return Vector3.Distance(new Vector3(p.x, p.y), ClosestOnSegment(p, a, b));
         }
 
         static bool SegmentsCross(Vector3 a, Vector3 b, Vector3 c, Vector3 d)
@@ -264,12 +275,68 @@ namespace UnityEngine
                     now.Add(pair);
                     if (!sContacts.Contains(pair))
                     {
+                        if (!a.isTrigger && !b.isTrigger && (bodyA == null || bodyB == null))
+                        {
+                            Bounce(bodyA != null ? bodyA : bodyB, bodyA != null ? a : b, bodyA != null ? b : a);
+                        }
                         Enter(a, b);
                         Enter(b, a);
                     }
                 }
             }
             sContacts = now;
+        }
+
+        // The body is set back out of the overlap along the contact's normal, and its velocity is
+        // reflected about that normal.
+        static void Bounce(Rigidbody2D body, Collider2D self, Collider2D other)
+        {
+            float r = self.Radius();
+            Vector3[] points = self.WorldPoints();
+            Vector3 centre = self.transform.TransformPoint(self.offset);
+            if (r <= 0)
+            {
+                centre = Vector3.zero;
+                Array.ForEach(points, p => centre += p / points.Length);
+            }
+            centre = new Vector3(centre.x, centre.y);
+            Vector3 closest = centre;
+            bool inside;
+            if (other.Radius() > 0)
+            {
+                Vector3 c = other.transform.TransformPoint(other.offset);
+                c = new Vector3(c.x, c.y);
+                closest = c + (centre - c).normalized * other.Radius();
+                inside = Vector3.Distance(centre, c) < other.Radius();
+            }
+            else
+            {
+                Vector3[] poly = other.WorldPoints();
+                for (int i = 0; i < poly.Length; i++)
+                {
+                    Vector3 q = ClosestOnSegment(centre, poly[i], poly[(i + 1) % poly.Length]);
+                    if (i == 0 || Vector3.Distance(centre, q) < Vector3.Distance(centre, closest))
+                    {
+                        closest = q;
+                    }
+                }
+                inside = Inside(poly, centre);
+            }
+            Vector3 n = (centre - closest).normalized * (inside ? -1 : 1);
+            Vector3 support = centre - n * r;
+            foreach (Vector3 p in points)
+            {
+                if (Dot(p, n) < Dot(support, n))
+                {
+                    support = p;
+                }
+            }
+            body.transform.position += n * Math.Max(Dot(closest - support, n), 0);
+            float vn = Dot(body.velocity, n);
+            if (vn < 0)
+            {
+                body.velocity = (Vector3)body.velocity - n * (2 * vn);
+            }
         }
 
         // Enter messages reach disabled behaviours too, as in Unity.
