@@ -35,6 +35,7 @@ public class P101Tests
     {
         P101Scene.EnterFromTitle();
         Assert.Equal("P101Main", SceneManager.GetActiveScene().name);
+        Assert.Equal("trainDoor01", UnityHost.Skin(Art("trainDoor")));
         PlayableDirector intro = GameObject.Find("Art").GetComponent<PlayableDirector>();
         Assert.False(intro.enabled);
 

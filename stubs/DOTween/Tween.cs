@@ -111,7 +111,21 @@ namespace DG.Tweening
             if (mLoops > 0 && loop == mLoops - 1 && pos >= d && !mComplete)
             {
                 mComplete = true;
-                onComplete?.Invoke();
+                Call(onComplete);
+            }
+        }
+
+        // As DOTween's safe mode: an error in a callback is logged and kills the tween.
+        internal void Call(TweenCallback callback)
+        {
+            try
+            {
+                callback?.Invoke();
+            }
+            catch (Exception e)
+            {
+                Debug.LogError(e);
+                Root.DoKill();
             }
         }
 
@@ -260,7 +274,7 @@ namespace DG.Tweening
                 {
                     if (item.mAt > from + Eps && item.mAt <= to + Eps)
                     {
-                        item.mCallback();
+                        Call(item.mCallback);
                     }
                 }
                 else if (!item.mTween.mKilled && to + Eps >= item.mAt && from < item.mAt + item.mTween.FullDuration)

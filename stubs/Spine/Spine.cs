@@ -163,18 +163,30 @@ namespace Spine.Unity
     {
         public string initialSkinName;
         public bool initialFlipX;
-        [System.NonSerialized] public Skeleton skeleton = new Skeleton();
+        [System.NonSerialized] Skeleton mSkeleton;
 
-        // Overwrite builds a new skeleton and animation state; otherwise only applies the
-        // initial skin and flip.
+        // The skeleton is set up on first use, so one that a page sets up before Awake keeps its
+        // skin and flip.
+        public Skeleton skeleton
+        {
+            get
+            {
+                Initialize(false);
+                return mSkeleton;
+            }
+        }
+
+        // Sets the skeleton up with the initial skin and flip: once, unless overwrite builds a new
+        // skeleton and animation state.
         public virtual void Initialize(bool overwrite)
         {
-            if (overwrite)
+            if (mSkeleton != null && !overwrite)
             {
-                skeleton = new Skeleton();
+                return;
             }
-            skeleton.SetSkin(initialSkinName);
-            skeleton.FlipX = initialFlipX;
+            mSkeleton = new Skeleton();
+            mSkeleton.SetSkin(initialSkinName);
+            mSkeleton.FlipX = initialFlipX;
         }
 
         protected void Awake()

@@ -62,7 +62,18 @@ namespace UnityEngine
     {
         public static bool isPlaying { get { return true; } }
         public static SystemLanguage systemLanguage { get; internal set; }
-        public static string persistentDataPath { get; internal set; }
+        static string sPersistentDataPath;
+
+        // The player's data folder exists whenever the game reads its path.
+        public static string persistentDataPath
+        {
+            get
+            {
+                Directory.CreateDirectory(sPersistentDataPath);
+                return sPersistentDataPath;
+            }
+            internal set { sPersistentDataPath = value; }
+        }
     }
 
     public static class Debug
@@ -75,6 +86,11 @@ namespace UnityEngine
         public static void LogWarning(object message)
         {
             Console.WriteLine("Warning: " + message);
+        }
+
+        public static void LogError(object message)
+        {
+            Console.WriteLine("Error: " + message);
         }
     }
 

@@ -141,6 +141,12 @@ namespace UnityEngine
             return timeline;
         }
 
+        // The skin that the object's Spine skeleton shows.
+        public static string Skin(GameObject go)
+        {
+            return go.GetComponent<Spine.Unity.SkeletonRenderer>().skeleton.mSkin;
+        }
+
         // How long a Spine animation of that name lasts (1 s unless set).
         public static void SetAnimationDuration(string animation, float seconds)
         {
