@@ -73,12 +73,8 @@ public class P012Tests
             Vector3 target = at(slot, lead);
             Vector3 way = target - from;
             // The shot touches its slot's neighbours only at its end, and nothing else on its way.
-            if (!pb.ballInfosList.All(b =>
-            {
-                Vector3 q = b.userData == null ? from : at(b, lead);
-                return b.userData == null
-                    || Vector3.Distance(from + way * Mathf.Clamp01(Dot(q - from, way) / Dot(way, way)), q) > (ring.Contains(b.indexInList) ? 0.97f : 1.05f);
-            }))
+            System.Func<Vector3, float> miss = q => Vector3.Distance(from + way * Mathf.Clamp01(Dot(q - from, way) / Dot(way, way)), q);
+            if (pb.ballInfosList.Exists(b => b.userData != null && miss(at(b, lead)) <= (ring.Contains(b.indexInList) ? 0.97f : 1.05f)))
             {
                 continue;
             }
