@@ -105,7 +105,7 @@ public class P002Bullet : MonoBehaviour
 		}
 		if (isPathFinish)
 		{
-			gameObject.transform.Translate(lastDirection * Time.deltaTime * bulletSpeed);
+			gameObject.transform.Translate(lastDirection * Time.deltaTime * bulletSpeed, Space.World);
 			if (!isDestroy)
 			{
 				Vector3 vector = Camera.main.WorldToViewportPoint(gameObject.transform.position);

@@ -103,8 +103,8 @@ public class P101Main : PBase
         }
         else if (Singleton<GameManager>.Instance.PrevPageNumber == PageNumber.P102)
         {
-            SetSceneTouchEnable(false);
             IntroFinish2();
+            SetSceneTouchEnable(false);
             mCandyGo.GetComponent<SkeletonAnimation>().state.SetAnimation(0, "aniWalk", true);
             mCandyGo.transform.DOScale(Vector3.one * 0.8f, 1f).SetEase(Ease.Linear);
             Common.PlaySoundEffect("Common:candy_walk");
@@ -114,6 +114,7 @@ public class P101Main : PBase
             {
                 Common.StopSoundEffect("Common:candy_walk");
                 mCandyGo.GetComponent<SkeletonAnimation>().state.SetAnimation(0, "aniIdle", true);
+                SetSceneTouchEnable(true);
             }).SetEase(Ease.Linear);
         }
         else
@@ -214,8 +215,9 @@ public class P101Main : PBase
             mPaperBubble.Show();
         }
 
-        // Fades the UI back in if an earlier step hid it.
-        if (!isUiVisible)
+        // Fades the UI back in if an earlier step hid it; an open level-up layer shows it when it
+        // ends.
+        if (!isUiVisible && FindObjectOfType<LevelupLayer>() == null)
         {
             SetUiVisible(true, true);
         }

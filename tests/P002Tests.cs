@@ -193,4 +193,21 @@ public class P002Tests
         }
         Assert.True(balls.TrueForAll(b => b == null));
     }
+
+    [Fact]
+    public void ABallThatMissesFliesOnStraightFromItsPathsEndUntilItIsOffScreen()
+    {
+        Play(GameManager.GameType.Training);
+        Find("Art", "candy").transform.position = new Vector3(0, -4, 0);
+        GameObject ball = Common.InstantiateDump("UI/P002Fly2/Prefabs/ball1", Find("Art", "Level"));
+        P002Bullet bullet = ball.GetComponent<P002Bullet>();
+        bullet.pathList = new List<Vector3> { new Vector3(-4, 0, 0), new Vector3(0, 0, 0) };
+        ball.transform.position = bullet.pathList[0];
+        bullet.StartMove();
+        UnityHost.Run(1.3f);
+        Assert.Equal(0, ball.transform.position.y, 3);
+        Assert.Equal(2.5f, ball.transform.position.x, 3);
+        RunUntil(() => ball == null);
+        Assert.False(ball);
+    }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Spine.Unity;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -75,6 +76,14 @@ public class P004Tests
         UnityHost.ClipEvent(boss, "OnAnimationEvent", "DieFinish");
         UnityHost.Frame();
         Assert.False(boss);
+
+        // The ghosts that escape run in a loop.
+        UnityHost.Run(1.1f);
+        SkeletonAnimation ghost = page.m_GhostPostionTransfomList.Find(p => p.childCount > 0).GetChild(0).GetComponent<SkeletonAnimation>();
+        int loops = 0;
+        ghost.state.Complete += e => loops++;
+        UnityHost.Run(1);
+        Assert.NotEqual(0, loops);
         Singleton<GameManager>.Instance.P003Score = 6;
         UnityHost.Run(15);
         Assert.Equal("P101Main", SceneManager.GetActiveScene().name);

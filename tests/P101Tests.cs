@@ -115,12 +115,14 @@ public class P101Tests
         UnityHost.Run(0.5f);
         Assert.Equal(2, mGameManager.GetHouseLevel());
         Assert.Equal(0, mGameManager.GetLevelUpNum());
+        Assert.False(UI("GameMenu").activeSelf);
         // The call waits until the level-up layer is closed.
         UnityHost.Events.Clear();
         UnityHost.Tap(CandyUtils.FindGameObject(UI("LevelupLayer(Clone)"), "okBtn"));
         Assert.DoesNotContain("animator phoneLayer phone@CallIn", UnityHost.Events);
         UnityHost.Run(0.5f);
         Assert.Null(UI("LevelupLayer(Clone)"));
+        Assert.True(UI("GameMenu").activeSelf);
         Assert.Contains("animator phoneLayer phone@CallIn", UnityHost.Events);
         Assert.Equal(2, P101DecoBoard.GetCurrentChooseDeco("house"));
         Assert.Equal("mainBg02", Art("bg").GetComponent<SpriteRenderer>().sprite.name);

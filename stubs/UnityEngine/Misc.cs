@@ -126,6 +126,12 @@ namespace UnityEngine
         }
     }
 
+    public enum Space
+    {
+        World,
+        Self
+    }
+
     public enum KeyCode
     {
         None = 0,

@@ -529,10 +529,10 @@ namespace UnityEngine
             return new Vector3(v.x * c - v.y * s, v.x * s + v.y * c, v.z);
         }
 
-        // Moves along the object's own axes, as Unity's Space.Self.
-        public void Translate(Vector3 translation)
+        // Moves along the object's own axes, or along the world's.
+        public void Translate(Vector3 translation, Space relativeTo = Space.Self)
         {
-            position += Turn(translation, WorldAngle);
+            position += relativeTo == Space.Self ? Turn(translation, WorldAngle) : translation;
         }
 
         public void Rotate(Vector3 axis, float angle)
