@@ -102,9 +102,14 @@ public class P014PhotoClick : MonoBehaviour
         P014Makepaper1.instance.GShowAds();
         P014Makepaper1.instance.ShowNextBtn();
         gameObject.GetComponent<Animator>().Play("photoLayer@Out");
-        // The texture reference is cleared so the panel no longer holds onto the screenshot once
-        // hidden.
-        transform.Find("SnapshotBg/SnapshotTexture").GetComponent<UITexture>().mainTexture = null;
-        gameObject.SetActive(false);
+        // The panel is hidden once the exit animation has played over 0.5 s; the texture
+        // reference is cleared then so the panel no longer holds onto the screenshot.
+        Sequence s = DOTween.Sequence();
+        s.AppendInterval(0.5f);
+        s.AppendCallback(delegate
+        {
+            transform.Find("SnapshotBg/SnapshotTexture").GetComponent<UITexture>().mainTexture = null;
+            gameObject.SetActive(false);
+        });
     }
 }

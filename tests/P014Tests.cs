@@ -62,6 +62,7 @@ public class P014Tests
         UnityHost.Tap(UI("ButtonShare"));
         Assert.Contains(UnityHost.Events, e => e.StartsWith("sdk SharePhoto"));
         UnityHost.Tap(UI("ButtonClose"));
+        UnityHost.Run(0.5f);
         Assert.False(UI("photoLayer").activeSelf);
         Assert.True(next.activeSelf);
         Assert.Contains("sdk ShowAds", UnityHost.Events);
