@@ -155,13 +155,13 @@ public class P013 : PBase
     /// </summary>
     private void OutData()
     {
-        GameObjectScreenShot script = Object.FindObjectOfType<GameObjectScreenShot>();
+        GameObjectScreenShot shot = Object.FindObjectOfType<GameObjectScreenShot>();
         // The camera is placed 10 units in front of the board on z to take the picture. The save
         // callback then ends the game.
         Transform board = HfUtils.GetChildrenByNameStartsWith(m_SignLayer.transform, "Board")[0];
-        script.transform.position = board.transform.position + new Vector3(0f, 0f, -10f);
-        script.targetGameObject = board.gameObject;
-        script.ScreenShot(tex =>
+        shot.transform.position = board.transform.position + new Vector3(0f, 0f, -10f);
+        shot.targetGameObject = board.gameObject;
+        shot.ScreenShot(tex =>
         {
             CandyUtils.SaveTextureToPersistent(ref tex, "p013_sign");
 
@@ -523,7 +523,7 @@ public class P013 : PBase
             return;
         }
 
-        GameObject tempObject;
+        GameObject outSprite;
 
         // The "OutSprite" user data marks an item whose clone is being dragged. It is made on the
         // first move out and cleared when the clone's return or placing finishes.
@@ -548,20 +548,20 @@ public class P013 : PBase
 
             // The clone keeps its world position (true) while parented under clonePanel, so it
             // draws above the scroll view at the set sorting order.
-            tempObject = Instantiate(go.transform.Find("icon").gameObject, GameObject.Find("clonePanel").transform, true);
-            DataManagerShortcuts.SaveUserData(go, "OutSprite", tempObject);
+            outSprite = Instantiate(go.transform.Find("icon").gameObject, GameObject.Find("clonePanel").transform, true);
+            DataManagerShortcuts.SaveUserData(go, "OutSprite", outSprite);
 
             go.transform.Find("icon").GetComponent<UISprite>().alpha = 0.5f;
 
-            tempObject.transform.DOScale(tempObject.transform.localScale * 1.1f, 0.2f);
-            tempObject.transform.DOBlendableMoveBy(data.worldPosition - go.transform.position, 0.2f, false);
+            outSprite.transform.DOScale(outSprite.transform.localScale * 1.1f, 0.2f);
+            outSprite.transform.DOBlendableMoveBy(data.worldPosition - go.transform.position, 0.2f, false);
 
             Common.PlaySoundEffect("Common:button1");
         }
         else
         {
-            tempObject = (GameObject)DataManagerShortcuts.GetUserData(go, "OutSprite");
-            tempObject.transform.position += data.deltaInWorld;
+            outSprite = (GameObject)DataManagerShortcuts.GetUserData(go, "OutSprite");
+            outSprite.transform.position += data.deltaInWorld;
         }
     }
 
@@ -703,11 +703,11 @@ public class P013 : PBase
         {
             Transform board = HfUtils.GetChildrenByNameStartsWith(m_SignLayer.transform, "Board")[0];
             Transform pasterLayer = board.Find("pasterLayer");
-            UISprite pasterLayerSp = pasterLayer.parent.Find("board").GetComponent<UISprite>();
+            UISprite boardSp = pasterLayer.parent.Find("board").GetComponent<UISprite>();
 
             // A sticker is accepted only where the board sprite is not transparent at the drop
             // point, with 0.1 passed as the threshold. Otherwise it flies back to the shelf.
-            if (!HfNGUITools.IsTransparentPixelUISpriteAtPoint(pasterLayerSp, data.worldPosition, 0.1f))//落点在招牌不透明区域上
+            if (!HfNGUITools.IsTransparentPixelUISpriteAtPoint(boardSp, data.worldPosition, 0.1f))//落点在招牌不透明区域上
             {
                 if (!pasterLayer.gameObject.activeSelf)
                 {
@@ -746,8 +746,8 @@ public class P013 : PBase
 
                 // The new sticker's depth becomes one above the highest depth among live stickers,
                 // so the newest one draws on top. When no live sticker exists, its cloned depth is
-                // kept, and any depth of 0 or less leaves count at 0.
-                int count = 0;
+                // kept, and any depth of 0 or less leaves maxDepth at 0.
+                int maxDepth = 0;
                 int haveSortNum = 0;
                 foreach (GameObject outPasterObj in m_OutPastersList)
                 {
@@ -758,15 +758,15 @@ public class P013 : PBase
                         haveSortNum++;
 
                         int currentDepth = outPasterObj.GetComponent<UISprite>().depth;
-                        if (currentDepth > count)
+                        if (currentDepth > maxDepth)
                         {
-                            count = currentDepth;
+                            maxDepth = currentDepth;
                         }
                     }
                 }
                 if (haveSortNum > 0)
                 {
-                    outSprite.GetComponent<UISprite>().depth = count + 1;
+                    outSprite.GetComponent<UISprite>().depth = maxDepth + 1;
                 }
 
 
@@ -858,19 +858,19 @@ public class P013 : PBase
     /// <summary>
     /// 贴纸拖到区域外时执行(摧毁自己)
     /// </summary>
-    /// <param name="script"></param>
-    private void OnOutPasterBoxMoveEnd(RotateScaleBox script)
+    /// <param name="box"></param>
+    private void OnOutPasterBoxMoveEnd(RotateScaleBox box)
     {
-        GameObject go = script.targetGo;
+        GameObject go = box.targetGo;
         Transform pasterLayer = HfUtils.GetChildrenByNameStartsWith(m_SignLayer.transform, "Board")[0].Find("pasterLayer");
-        UISprite pasterLayerSp = pasterLayer.parent.Find("board").GetComponent<UISprite>();
+        UISprite boardSp = pasterLayer.parent.Find("board").GetComponent<UISprite>();
 
         // A sticker whose centre ends over a transparent part of the board is dropped from the
         // list and removed through the box.
-        if (HfNGUITools.IsTransparentPixelUISpriteAtPoint(pasterLayerSp, go.transform.position, 0.1f))
+        if (HfNGUITools.IsTransparentPixelUISpriteAtPoint(boardSp, go.transform.position, 0.1f))
         {
             m_OutPastersList.Remove(go);
-            script.Remove();
+            box.Remove();
         }
     }
 
@@ -884,7 +884,7 @@ public class P013 : PBase
         boxScript.OnMoveEnd += OnOutPasterBoxMoveEnd;
 
         GameObject go = sender.gameObject;
-        int count = 0;
+        int maxDepth = 0;
         int haveSortNum = 0;
         foreach (GameObject outPasterObj in m_OutPastersList)
         {
@@ -893,15 +893,15 @@ public class P013 : PBase
                 haveSortNum++;
 
                 int currentDepth = outPasterObj.GetComponent<UISprite>().depth;
-                if (currentDepth > count)
+                if (currentDepth > maxDepth)
                 {
-                    count = currentDepth;
+                    maxDepth = currentDepth;
                 }
             }
         }
         if (haveSortNum > 0)
         {
-            go.GetComponent<UISprite>().depth = count + 1;
+            go.GetComponent<UISprite>().depth = maxDepth + 1;
         }
     }
 
@@ -1015,7 +1015,7 @@ public class P013 : PBase
         {
             Transform board = HfUtils.GetChildrenByNameStartsWith(m_SignLayer.transform, "Board")[0];
             Transform pasterLayer = board.Find("pasterLayer");
-            UISprite pasterLayerSp = pasterLayer.parent.Find("board").GetComponent<UISprite>();
+            UISprite boardSp = pasterLayer.parent.Find("board").GetComponent<UISprite>();
 
             if (!pasterLayer.gameObject.activeSelf)
             {
@@ -1040,7 +1040,7 @@ public class P013 : PBase
                 NGUITools.AddWidgetCollider(outSprite);
 
 
-                int count = 0;
+                int maxDepth = 0;
                 int haveSortNum = 0;
                 foreach (GameObject outPasterObj in m_OutPastersList)
                 {
@@ -1049,15 +1049,15 @@ public class P013 : PBase
                         haveSortNum++;
 
                         int currentDepth = outPasterObj.GetComponent<UISprite>().depth;
-                        if (currentDepth > count)
+                        if (currentDepth > maxDepth)
                         {
-                            count = currentDepth;
+                            maxDepth = currentDepth;
                         }
                     }
                 }
                 if (haveSortNum > 0)
                 {
-                    outSprite.GetComponent<UISprite>().depth = count + 1;
+                    outSprite.GetComponent<UISprite>().depth = maxDepth + 1;
                 }
 
 

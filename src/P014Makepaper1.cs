@@ -46,9 +46,9 @@ public class P014Makepaper1 : PBase
         if (instance == null)
             instance = this;
         mLastPaperTypeIndex = PlayerPrefs.GetInt("mLastPaperTypeIndex", 0);
-        // mIndex2 marks the currently shown paper, and OutData snapshots PaperType[mIndex2], so it
+        // mShownPaperIndex marks the currently shown paper, and OutData snapshots PaperType[mShownPaperIndex], so it
         // must match the saved index even before any arrow is pressed.
-        mIndex2 = mLastPaperTypeIndex;
+        mShownPaperIndex = mLastPaperTypeIndex;
         mLastFiveTexture2D = new List<Texture2D>();
         mLastFiveTexture2DName = new List<string>();
         // Photos are looked up as PaperTexture1..PaperTexture5, and gaps are skipped, so the list
@@ -89,8 +89,7 @@ public class P014Makepaper1 : PBase
                 // The width is derived from the fixed height and keeps the photo's aspect; for an
                 // 800x600 texture and a height of 150, hwPercent is 0.75 and the width is 200.
                 float hwPercent = (float)mLastFiveTexture2D[i].height / mLastFiveTexture2D[i].width;
-                float wh = uiTex.height / hwPercent;
-                uiTex.width = (int)wh;
+                uiTex.width = (int)(uiTex.height / hwPercent);
                 TouchItems[i].AddComponent<NGUIEventDelegate>();
 
                 TouchItems[i].AddComponent<PhotoTouch>().texture2d = mLastFiveTexture2D[i];
@@ -137,8 +136,8 @@ public class P014Makepaper1 : PBase
         {
             // Cross-fade at 0.05 per fixed step runs while the 0.4 s slide tween plays, and
             // ChangePaperAni clears the flag afterwards.
-            PaperType[mIndex1].transform.GetComponent<UISprite>().alpha -= 0.05f;
-            PaperType[mIndex2].transform.GetComponent<UISprite>().alpha += 0.05f;
+            PaperType[mPrevPaperIndex].transform.GetComponent<UISprite>().alpha -= 0.05f;
+            PaperType[mShownPaperIndex].transform.GetComponent<UISprite>().alpha += 0.05f;
         }
         if (mDoTouchingFade)
         {
@@ -200,48 +199,48 @@ public class P014Makepaper1 : PBase
         {
             if (index != 2)
             {
-                mIndex1 = mLastPaperTypeIndex;
+                mPrevPaperIndex = mLastPaperTypeIndex;
                 mLastPaperTypeIndex++;
-                mIndex2 = mLastPaperTypeIndex;
+                mShownPaperIndex = mLastPaperTypeIndex;
                 // Going right, the old paper slides to x 0 and the new one comes in from x 0 to
                 // -138; going left, both use -276.
                 DoTweenAni(0, -138);
                 yield return new WaitForSeconds(0.4f);
                 mDoChangeFade = false;
-                PaperType[mIndex1].SetActive(false);
+                PaperType[mPrevPaperIndex].SetActive(false);
             }
             else
             {
-                mIndex1 = mLastPaperTypeIndex;
+                mPrevPaperIndex = mLastPaperTypeIndex;
                 mLastPaperTypeIndex = 0;
-                mIndex2 = mLastPaperTypeIndex;
+                mShownPaperIndex = mLastPaperTypeIndex;
                 DoTweenAni(0, -138);
                 yield return new WaitForSeconds(0.4f);
                 mDoChangeFade = false;
-                PaperType[mIndex1].SetActive(false);
+                PaperType[mPrevPaperIndex].SetActive(false);
             }
         }
         else
         {
             if (index != 0)
             {
-                mIndex1 = mLastPaperTypeIndex;
+                mPrevPaperIndex = mLastPaperTypeIndex;
                 mLastPaperTypeIndex--;
-                mIndex2 = mLastPaperTypeIndex;
+                mShownPaperIndex = mLastPaperTypeIndex;
                 DoTweenAni(-276, -138);
                 yield return new WaitForSeconds(0.4f);
                 mDoChangeFade = false;
-                PaperType[mIndex1].SetActive(false);
+                PaperType[mPrevPaperIndex].SetActive(false);
             }
             else
             {
-                mIndex1 = mLastPaperTypeIndex;
+                mPrevPaperIndex = mLastPaperTypeIndex;
                 mLastPaperTypeIndex = 2;
-                mIndex2 = mLastPaperTypeIndex;
+                mShownPaperIndex = mLastPaperTypeIndex;
                 DoTweenAni(-276, -138);
                 yield return new WaitForSeconds(0.4f);
                 mDoChangeFade = false;
-                PaperType[mIndex1].SetActive(false);
+                PaperType[mPrevPaperIndex].SetActive(false);
             }
         }
         PlayerPrefs.SetInt("mLastPaperTypeIndex", mLastPaperTypeIndex);
@@ -252,11 +251,11 @@ public class P014Makepaper1 : PBase
     {
         // The incoming paper is activated at alpha 0 so the FixedUpdate cross-fade can bring it up
         // from 0.
-        PaperType[mIndex2].SetActive(true);
-        PaperType[mIndex2].GetComponent<UISprite>().alpha = 0;
-        PaperType[mIndex1].transform.DOLocalMove(new Vector3(x1, 0, 0), 0.4f);
-        PaperType[mIndex2].transform.localPosition = new Vector3(x1, 0, 0);
-        PaperType[mIndex2].transform.DOLocalMove(new Vector3(x2, 0, 0), 0.4f);
+        PaperType[mShownPaperIndex].SetActive(true);
+        PaperType[mShownPaperIndex].GetComponent<UISprite>().alpha = 0;
+        PaperType[mPrevPaperIndex].transform.DOLocalMove(new Vector3(x1, 0, 0), 0.4f);
+        PaperType[mShownPaperIndex].transform.localPosition = new Vector3(x1, 0, 0);
+        PaperType[mShownPaperIndex].transform.DOLocalMove(new Vector3(x2, 0, 0), 0.4f);
         mDoChangeFade = true;
         mCanClick = false;
     }
@@ -266,7 +265,7 @@ public class P014Makepaper1 : PBase
     /// </summary>
     private void IfTip()
     {
-        FingerMoveTip mTip = mFingerTip.GetComponent<FingerMoveTip>();
+        FingerMoveTip tip = mFingerTip.GetComponent<FingerMoveTip>();
         // Scans from the last photo back to the first for one still lying on the board, and points
         // the finger from it to the first free slot on the current paper.
         for (int i = 4; i >= 0; i--)
@@ -275,12 +274,12 @@ public class P014Makepaper1 : PBase
             // is skipped when none remain or no slot is free.
             if (TouchItems[i].activeSelf && TouchItems[i].transform.parent.parent.name == "BoardUILayer")
             {
-                mTip.startPos = TouchItems[i].transform.position;
+                tip.startPos = TouchItems[i].transform.position;
                 GetGameObjectsList(mLastPaperTypeIndex);
                 if (mPaperPhotoPos.Count != 0)
                 {
-                    mTip.endPos = mPaperPhotoPos[0].transform.position;
-                    mTip.PlayFingerTip();
+                    tip.endPos = mPaperPhotoPos[0].transform.position;
+                    tip.PlayFingerTip();
                     StartCoroutine(Tip());
                     break;
                 }
@@ -302,8 +301,8 @@ public class P014Makepaper1 : PBase
 
     public void StopTip()
     {
-        FingerMoveTip mTip = mFingerTip.GetComponent<FingerMoveTip>();
-        mTip.StopFingerTip();
+        FingerMoveTip tip = mFingerTip.GetComponent<FingerMoveTip>();
+        tip.StopFingerTip();
         // Resetting to -2 also delays the next idle hint by about 7 s after any stop.
         mTipTime = -2;
     }
@@ -351,8 +350,8 @@ public class P014Makepaper1 : PBase
             }
         }
     }
-    int mIndex1;
-    int mIndex2;
+    int mPrevPaperIndex;
+    int mShownPaperIndex;
     protected override void OnClickNextButton()
     {
         // The photo panel is hidden before finishing so it doesn't stay open over the end
@@ -400,11 +399,11 @@ public class P014Makepaper1 : PBase
 
         GameObjectScreenShot shot = FindObjectOfType<GameObjectScreenShot>();
 
-        var thisPTs = PaperType[mIndex2];
+        var paper = PaperType[mShownPaperIndex];
         // The shot camera sits 10 units in front of the chosen paper on z, so only the paper is
         // framed.
-        shot.transform.position = thisPTs.transform.position + new Vector3(0,0,-10);
-        shot.targetGameObject = thisPTs.gameObject;
+        shot.transform.position = paper.transform.position + new Vector3(0,0,-10);
+        shot.targetGameObject = paper.gameObject;
         shot.ScreenShot(tex =>
         {
             CandyUtils.SaveTextureToPersistent(ref tex, "p014_paper");

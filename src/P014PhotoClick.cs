@@ -22,8 +22,8 @@ public class P014PhotoClick : MonoBehaviour
         Transform closeButton = transform.Find("SnapshotBg/ButtonClose");
         // Ratio of the screen aspect to 16:9; the close button's x is scaled by it, so it stays
         // put at 16:9 and moves outward on wider screens.
-        float helf = whScale / (16f / 9f);
-        closeButton.transform.position = new Vector3(closeButton.transform.position.x * helf, closeButton.transform.position.y, closeButton.transform.position.z);
+        float aspectFactor = whScale / (16f / 9f);
+        closeButton.transform.position = new Vector3(closeButton.transform.position.x * aspectFactor, closeButton.transform.position.y, closeButton.transform.position.z);
         CandyUtils.AutoSetLabel(transform.Find("ButtonShare/@snapshot:share").gameObject);
         CandyUtils.AutoSetLabel(transform.Find("ButtonEmail/@snapshot:email").gameObject);
         CandyUtils.AutoSetLabel(transform.Find("ButtonPhotos/@snapshot:photos").gameObject);
@@ -57,7 +57,7 @@ public class P014PhotoClick : MonoBehaviour
         GameObject textureSprite = transform.Find("SnapshotBg/SnapshotTexture").gameObject;
         // The copy is flown toward the pressed button and shrunk. The save runs only when the
         // tween completes, and then the copy is destroyed.
-        GameObject newTexture = GameObject.Instantiate(textureSprite) as GameObject;
+        GameObject newTexture = GameObject.Instantiate(textureSprite);
         newTexture.transform.parent = textureSprite.transform.parent;
         newTexture.transform.position = textureSprite.transform.position;
         newTexture.transform.localScale = textureSprite.transform.localScale;

@@ -177,7 +177,7 @@ public class P001Tests
         Assert.Equal(Vector3.zero, hand.transform.position);
         Assert.Equal(0, handSprite.alpha);
 
-        // S4: a circle tip stopped mid-circle stays at its start point.
+        // A circle tip stopped mid-circle stays at its start point.
         GameObject circle = new GameObject("circleTip");
         circle.SetActive(false);
         circle.AddComponent<UISprite>();
