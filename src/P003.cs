@@ -144,7 +144,7 @@ public class P003 : PBase
         {
             Debug.Log("GhostScare");
             var spine = target.GetComponent<Spine.Unity.SkeletonAnimation>();
-            var die = spine.state.SetAnimation(0,"aniScare", false);
+            spine.state.SetAnimation(0,"aniScare", false);
 
             AddRandomIdelAnimation(spine);
         }
@@ -214,13 +214,13 @@ public class P003 : PBase
         Vector3 point1 = targetParent.transform.InverseTransformPoint(worldPosition1);
         Vector3 point2 = targetParent.transform.InverseTransformPoint(worldPosition2);
         rayT.localPosition = (point1 + point2) / 2;
-        Vector3 normalized = point2 - point1;
-        float magnitude = normalized.magnitude;
+        Vector3 offset = point2 - point1;
+        float magnitude = offset.magnitude;
         rayT.localScale = new Vector3(baseScale.x * rayRenderer.sprite.texture.width,
             baseScale.y * magnitude * 100, 1);
         // The sprite points up along y, so 90 degrees is taken off the angle from +x, and the sign
         // of y picks the side.
-        float z = (Vector3.Angle(Vector3.right, normalized) - 90f) * Mathf.Sign(normalized.y);
+        float z = (Vector3.Angle(Vector3.right, offset) - 90f) * Mathf.Sign(offset.y);
         rayT.eulerAngles = new Vector3(0, 0, z);
     }
     
@@ -243,11 +243,11 @@ public class P003 : PBase
         Vector3 point1 = targetParent.transform.InverseTransformPoint(worldPosition1);
         Vector3 point2 = targetParent.transform.InverseTransformPoint(worldPosition2);
         rayT.localPosition = (point1 + point2) / 2;
-        Vector3 normalized = point2 - point1;
-        float magnitude = normalized.magnitude;
+        Vector3 offset = point2 - point1;
+        float magnitude = offset.magnitude;
         rayT.localScale = new Vector3(baseScale.x * rayRenderer.sprite.texture.width,
             baseScale.y * magnitude * 100, 1);
-        float z = (Vector3.Angle(Vector3.right, normalized) - 90f) * Mathf.Sign(normalized.y);
+        float z = (Vector3.Angle(Vector3.right, offset) - 90f) * Mathf.Sign(offset.y);
         rayT.eulerAngles = new Vector3(0, 0, z);
     }
 
@@ -258,23 +258,23 @@ public class P003 : PBase
         var config = m_Config[m_CurrentWave-1];
 
 
-       var tempList = HfUtils.GetRandomListFromList(m_GhostPostionTransfomList, config.ghostAmount);
+       var spawnPoints = HfUtils.GetRandomListFromList(m_GhostPostionTransfomList, config.ghostAmount);
         if (m_CurrentWave == 1)
         {
             // Wave 1 always uses the single spot at index 4, replacing the random pick, so the
             // list needs at least five positions.
-            tempList = new List<Transform>() {m_GhostPostionTransfomList[4]};
+            spawnPoints = new List<Transform>() {m_GhostPostionTransfomList[4]};
         }
         
 
         // Masked spots are drawn from the spots already chosen for this wave, so every masked
         // ghost is also a spawned ghost.
-        var tempList2 = HfUtils.GetRandomListFromList(tempList, config.maskAmount);
+        var maskedSpawnPoints = HfUtils.GetRandomListFromList(spawnPoints, config.maskAmount);
 
         // The countdown is set from the whole wave up front, before any ghost has appeared,
         // because each ghost appears after its own random delay.
-        m_GhostCount = tempList.Count;
-        foreach (var position in tempList)
+        m_GhostCount = spawnPoints.Count;
+        foreach (var position in spawnPoints)
         {
             // Each ghost appears after a random delay in [0, appearRamdomTime); the shared id lets
             // a finished wave cancel ghosts that have not appeared yet.
@@ -297,7 +297,7 @@ public class P003 : PBase
                         Resources.Load<GameObject>("UI/P003Ghost1/Prefabs/ghost" + index.ToString()),
                         position,
                         false);
-                    if (tempList2.Contains(position))
+                    if (maskedSpawnPoints.Contains(position))
                     {
                         var mask = GameObject.Instantiate(
                             Resources.Load<GameObject>("UI/P003Ghost1/Prefabs/ghostmask"),
@@ -316,9 +316,9 @@ public class P003 : PBase
                     // hit until the 0.4 second pop-in completes.
                     ghost.GetComponent<BoxCollider2D>().enabled = false;
 
-                    var scareTime = 0.4f;
+                    var popInTime = 0.4f;
                     ghost.transform.localScale = Vector3.zero;
-                    var tweener = ghost.transform.DOScale(Vector3.one, scareTime);
+                    var tweener = ghost.transform.DOScale(Vector3.one, popInTime);
                     tweener.onComplete += delegate()
                     {
                         ghost.GetComponent<BoxCollider2D>().enabled = true;
@@ -333,14 +333,14 @@ public class P003 : PBase
                         }
                     };
 
-                    var particlePrefab = GameObject.Instantiate(
+                    var particle = GameObject.Instantiate(
                         Resources.Load<GameObject>("Particles/p003_ghostIn" + index.ToString()),
                         m_GameNode.transform,
                         false);
-                    particlePrefab.transform.position = ghost.transform.position;
-                    particlePrefab.GetComponent<ParticleSystem>().Play();
+                    particle.transform.position = ghost.transform.position;
+                    particle.GetComponent<ParticleSystem>().Play();
 
-                    GameObject.Destroy(particlePrefab, 2);
+                    GameObject.Destroy(particle, 2);
 
                     GhostBehaviour(ghost);
                     var t = TouchEventTrigger.GetTrigger(ghost);
@@ -546,14 +546,14 @@ public class P003 : PBase
                     }
                 }
 
-                var particlePrefab = GameObject.Instantiate(
+                var particle = GameObject.Instantiate(
                     Resources.Load<GameObject>("Particles/p003_attack"),
                     m_GameNode.transform,
                     false);
-                particlePrefab.transform.position = data.worldPosition;
-                particlePrefab.GetComponent<ParticleSystem>().Play();
+                particle.transform.position = data.worldPosition;
+                particle.GetComponent<ParticleSystem>().Play();
 
-                GameObject.Destroy(particlePrefab, 2);
+                GameObject.Destroy(particle, 2);
                 
 
                 GainScore();
@@ -568,14 +568,14 @@ public class P003 : PBase
                 PlayAnimation(go, "GhostScare");
 
 
-                var particlePrefab = GameObject.Instantiate(
+                var particle = GameObject.Instantiate(
                     Resources.Load<GameObject>("Particles/p003_maskBreak"),
                     m_GameNode.transform,
                     false);
-                particlePrefab.transform.position = data.worldPosition;
-                particlePrefab.GetComponent<ParticleSystem>().Play();
+                particle.transform.position = data.worldPosition;
+                particle.GetComponent<ParticleSystem>().Play();
 
-                GameObject.Destroy(particlePrefab, 2);
+                GameObject.Destroy(particle, 2);
 
                 StopGhostBehaviour(go);
                 GhostBehaviour(go);
@@ -620,15 +620,14 @@ public class P003 : PBase
 
     private void ScreenShot(UnityAction<Texture2D> callback = null)
     {
-        var s= GameObject.Find("screenShot");
-        var script = s.GetComponent<GameObjectScreenShot>();
-        script.ScreenShot(callback);
+        var screenShotGo = GameObject.Find("screenShot");
+        var shot = screenShotGo.GetComponent<GameObjectScreenShot>();
+        shot.ScreenShot(callback);
     }
 
     void ShowMaskHint(GameObject ghost)
     {
-        var hintGo = m_HintMask;
-        var sp = hintGo.GetComponent<SpriteRenderer>();
+        var sp = m_HintMask.GetComponent<SpriteRenderer>();
         HfHintTools.ShowMaskHint(sp, ghost.transform.position, delegate
         {
             // Time stops while the hint is showing; only a tap inside the ghost's active collider
@@ -662,8 +661,7 @@ public class P003 : PBase
 
     void HideMaskHint()
     {
-        var hintGo = m_HintMask;
-        var sp = hintGo.GetComponent<SpriteRenderer>();
+        var sp = m_HintMask.GetComponent<SpriteRenderer>();
         HfHintTools.HideMaskHint(sp, null);
     }
 

@@ -168,10 +168,10 @@ public class P101Main : PBase
 
             }else if (pageNumber == PageNumber.P014 || pageNumber == PageNumber.P015)
             {
-                var displayGo = CandyUtils.FindGameObject("Art", "newspaperPic");
+                var newspaperPicGo = CandyUtils.FindGameObject("Art", "newspaperPic");
                 Common.PlaySoundEffect("P008:p008_4");
                 var ps = CandyUtils.ShowParticles("Particles/P101_changedeco", GameObject.Find("Art"), -1);
-                ps.transform.position = displayGo.transform.position;
+                ps.transform.position = newspaperPicGo.transform.position;
             }
         }
 
@@ -433,7 +433,7 @@ public class P101Main : PBase
             trainNameSr.sprite = Resources.Load<Sprite>(string.Format("UI/P101Main/Sprite/train/trainName{0:00}", decoNo));
             // The train name sprite differs per house, so its click collider is resized to the new
             // sprite's bounds and recentred.
-            var size = trainNameSr.GetComponent<SpriteRenderer>().sprite.bounds.size;
+            var size = trainNameSr.sprite.bounds.size;
             trainNameSr.GetComponent<BoxCollider2D>().size = size;
             trainNameSr.GetComponent<BoxCollider2D>().offset = new Vector2(0, 0);
 

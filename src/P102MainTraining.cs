@@ -29,26 +29,26 @@ public class P102MainTraining : PBase
 		mTouchMask = CandyUtils.FindGameObject ("UI Root", "TouchMask").GetComponent<UIWidget> ();
 		// The view is 768 units tall and its width follows the screen aspect, capped at 2:1; a
 		// 16:9 screen gives 1365, anything wider gives 1536.
-		float prefect = 1.0f * Screen.width / Screen.height;
-		float maxPerfect = 2.0f;
+		float aspect = 1.0f * Screen.width / Screen.height;
+		float maxAspect = 2.0f;
 		int width = 0;
-		if (prefect > maxPerfect) {
-			width = (int)(maxPerfect * 768);
+		if (aspect > maxAspect) {
+			width = (int)(maxAspect * 768);
 		} else {
-			width = (int)(prefect * 768);
+			width = (int)(aspect * 768);
 		}
 		scrollView.GetComponent<UIPanel> ().SetRect (0f, 0f, width, 768);
 		mTouchMask.width = width;
 		if (isLoadWithFinishGame) {
 			UIPanel panel = scrollView.GetComponent<UIPanel> ();
-			Vector3 vec = scrollView.transform.localPosition;
+			Vector3 scrollPos = scrollView.transform.localPosition;
 			// The scroll position saved when an icon was tapped is restored; clipOffset must be
 			// the negated x to keep the clipped content aligned.
-			vec.x = PlayerPrefs.GetFloat ("P102ScrollViewPosx", 0);
-			Vector2 post = panel.clipOffset;
-			post.x = -vec.x; 
-			scrollView.transform.localPosition = vec;
-			panel.clipOffset = post;
+			scrollPos.x = PlayerPrefs.GetFloat ("P102ScrollViewPosx", 0);
+			Vector2 clipOffset = panel.clipOffset;
+			clipOffset.x = -scrollPos.x; 
+			scrollView.transform.localPosition = scrollPos;
+			panel.clipOffset = clipOffset;
 			// Touch stays off until the heart animation ends in FinishLastGame.
 			SetSceneTouchEnable (false);
 		} else if (Singleton<GameManager>.Instance.PrevPageNumber == PageNumber.P101) {
@@ -56,12 +56,12 @@ public class P102MainTraining : PBase
 			scrollView.ScrollViewAutoScroll (5f, 0.5f);
 		} else {
 			UIPanel panel = scrollView.GetComponent<UIPanel> ();
-			Vector3 vec = scrollView.transform.localPosition;
-			vec.x = PlayerPrefs.GetFloat ("P102ScrollViewPosx", 0);
-			Vector2 post = panel.clipOffset;
-			post.x = -vec.x; 
-			scrollView.transform.localPosition = vec;
-			panel.clipOffset = post;
+			Vector3 scrollPos = scrollView.transform.localPosition;
+			scrollPos.x = PlayerPrefs.GetFloat ("P102ScrollViewPosx", 0);
+			Vector2 clipOffset = panel.clipOffset;
+			clipOffset.x = -scrollPos.x; 
+			scrollView.transform.localPosition = scrollPos;
+			panel.clipOffset = clipOffset;
 		}
 	}
 
@@ -92,11 +92,11 @@ public class P102MainTraining : PBase
 		string name = sender.name;
 		// The game number is taken from the last two characters of the icon name, e.g.
 		// "gameIcon05" gives 5.
-		int num = int.Parse(name.Substring (name.Length - 2, 2));
+		int gameNumber = int.Parse(name.Substring (name.Length - 2, 2));
 		Common.PlaySoundEffect ("Common:click_normal");
 		SetSceneTouchEnable (false);
 		PlayerPrefs.SetFloat ("P102ScrollViewPosx", scrollView.transform.localPosition.x);
-		Singleton<GameManager>.Instance.SetGameInfo ((PageNumber)num, GameManager.GameType.Training);
+		Singleton<GameManager>.Instance.SetGameInfo ((PageNumber)gameNumber, GameManager.GameType.Training);
 		Singleton<GameManager>.Instance.PlayOrFinishGame();
 	}
 

@@ -27,8 +27,7 @@ public class P201Scene : PBase
 		titleSk.state.Complete += TitleSkComplete;
 		base.SuperAwake ();
 		playable = GameObject.Find ("Art").GetComponent<PlayableDirector> ();
-		PlayableAsset asset = playable.playableAsset;
-		TimelineAsset timeline = asset as TimelineAsset;
+		TimelineAsset timeline = playable.playableAsset as TimelineAsset;
 		// Only one language's pair of title tracks is left unmuted.
 		if (CandyUtils.IsChinese ()) {
 			foreach (TrackAsset track in timeline.GetOutputTracks ()) {
