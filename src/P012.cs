@@ -138,8 +138,8 @@ public class P012 : PBase
     /// </summary>
     private void OutData()
     {
-        float jumpTime = (float)DataManagerShortcuts.GetUserData(this.gameObject, "StartTime");
-        float passedTime = Time.fixedTime - jumpTime;
+        float startTime = (float)DataManagerShortcuts.GetUserData(this.gameObject, "StartTime");
+        float passedTime = Time.fixedTime - startTime;
         Singleton<GameManager>.Instance.P011Time += passedTime;
     }
 
@@ -187,8 +187,7 @@ public class P012 : PBase
             {
                 string.Empty
             };
-            List<string> bubbleTags = defaultTags;
-            List<string> insertBubbleTags = HfUtils.GetRandomListFromList(bubbleTags, 1);
+            List<string> insertBubbleTags = HfUtils.GetRandomListFromList(defaultTags, 1);
             if (insertBubbleTags[0] != string.Empty)
             {
                 bubbleObj = Instantiate(Resources.Load<GameObject>("UI/P012Bubble2/Prefabs/" + insertBubbleTags[0]), m_BobbleNode.transform, false);
@@ -322,10 +321,10 @@ public class P012 : PBase
                         // so the same ball still gets its particle.
                         index++;
 
-                        string tmp = ballObj.GetComponent<P012Ball>().tag;
+                        string ballTag = ballObj.GetComponent<P012Ball>().tag;
                         // Upper-cases the first letter of the tag to build the particle name, e.g.
                         // "red" becomes "p011_popDieRed". An empty tag would make Substring throw.
-                        string camelCasetTag = tmp.Substring(0, 1).ToUpper() + tmp.Substring(1);
+                        string camelCasetTag = ballTag.Substring(0, 1).ToUpper() + ballTag.Substring(1);
                         var particle = Instantiate(Resources.Load<GameObject>("Particles/p011_popDie" + camelCasetTag), ballObj.transform, false);
                         particle.GetComponent<ParticleSystem>().Play();
                         Destroy(particle, 2);
@@ -559,8 +558,7 @@ public class P012 : PBase
                     if (CheckCanTakePhoto())
                     {
                         // 5 in 100 chance of a photo per shot, when photos are allowed.
-                        bool flag = HfUtils.RandomProbability(5, 100);
-                        if (flag)
+                        if (HfUtils.RandomProbability(5, 100))
                         {
                             DOTween.Sequence().
                                 AppendInterval(0.1f).
@@ -898,9 +896,9 @@ public class P012 : PBase
                 {
                     if (!DataManagerShortcuts.ContainsUserData(this.gameObject, "IsFirstGap"))
                     {
-                        int lastRingIndex = m_PB.ballInfosList.Count / 2;
+                        int coreIndex = m_PB.ballInfosList.Count / 2;
                         List<int> nextLayerIndices = new List<int>();
-                        m_PB.GetBallInfoIndexListInTheRing(lastRingIndex, 2, ref nextLayerIndices);
+                        m_PB.GetBallInfoIndexListInTheRing(coreIndex, 2, ref nextLayerIndices);
                         foreach (int indexInList in nextLayerIndices)
                         {
                             PuzzleBobble.BallInfo ballInfo = m_PB.ballInfosList[indexInList];
@@ -944,11 +942,9 @@ public class P012 : PBase
 
         }
 
-        foreach (GameObject go in recordShake)
+        foreach (GameObject ballObj in recordShake)
         {
-            GameObject ballObj = (GameObject)go;
-            var pos = insertedPos;
-            Vector3 direction = ballObj.transform.position - pos;
+            Vector3 direction = ballObj.transform.position - insertedPos;
             Vector3 normalizedDirection = direction.normalized;
             float reviseRate = (1f / direction.magnitude) * 0.1f;
             var sequence = DOTween.Sequence().
@@ -1054,8 +1050,7 @@ public class P012 : PBase
             AppendCallback(delegate { }).
             AppendInterval(35f / 30).
             AppendCallback(delegate {
-                List<PuzzleBobble.BallInfo> ballInfos = m_PB.ballInfosList;
-                foreach (PuzzleBobble.BallInfo ballInfo in ballInfos)
+                foreach (PuzzleBobble.BallInfo ballInfo in m_PB.ballInfosList)
                 {
                     if (!ballInfo.isTop && !string.IsNullOrEmpty(ballInfo.tag))
                     {
@@ -1082,9 +1077,9 @@ public class P012 : PBase
                     return;
                 }
 
-                int lastRingIndex = m_PB.ballInfosList.Count / 2;
-                List<int> lastLayerIndices = new List<int>();
-                m_PB.GetBallInfoIndexListInTheRing(lastRingIndex, 1, ref lastLayerIndices);
+                int coreIndex = m_PB.ballInfosList.Count / 2;
+                List<int> coreRingIndices = new List<int>();
+                m_PB.GetBallInfoIndexListInTheRing(coreIndex, 1, ref coreRingIndices);
 
                 List<int> indices = new List<int>();
                 int layer = m_SummonCount + 1;
@@ -1092,11 +1087,11 @@ public class P012 : PBase
                 {
                     m_SummonCount++;
                 }
-                m_PB.GetBallInfoIndexListInTheRing(lastRingIndex, layer, ref indices);
+                m_PB.GetBallInfoIndexListInTheRing(coreIndex, layer, ref indices);
 
                 // Ring 1 is the core boundary. Removing it leaves only the slots of the new layer
                 // to fill.
-                List<int> insertIndices = indices.Except(lastLayerIndices).ToList();
+                List<int> insertIndices = indices.Except(coreRingIndices).ToList();
                 for (int i = 0; i < insertIndices.Count; i++)
                 {
                     int index = insertIndices[i];
@@ -1107,8 +1102,7 @@ public class P012 : PBase
                         "purple",
                         "yellow"
                     };
-                    List<string> bubbleTags = defaultTags;
-                    List<string> insertBubbleTags = HfUtils.GetRandomListFromList(bubbleTags, 1);
+                    List<string> insertBubbleTags = HfUtils.GetRandomListFromList(defaultTags, 1);
                     if (insertBubbleTags[0] != string.Empty)
                     {
                         GameObject bubbleObj = Instantiate(Resources.Load<GameObject>("UI/P012Bubble2/Prefabs/" + insertBubbleTags[0]), m_BobbleNode.transform, false);
@@ -1197,8 +1191,7 @@ public class P012 : PBase
         m_BossState = BossState.ATTACKED;
         Common.PlaySoundEffect("Pop:hit");
 
-        List<PuzzleBobble.BallInfo> ballInfos = m_PB.ballInfosList;
-        foreach (PuzzleBobble.BallInfo ballInfo in ballInfos)
+        foreach (PuzzleBobble.BallInfo ballInfo in m_PB.ballInfosList)
         {
             if (!ballInfo.isTop && !string.IsNullOrEmpty(ballInfo.tag))
             {
@@ -1401,9 +1394,9 @@ public class P012 : PBase
         Vector3 dest = candyObj.transform.position + new Vector3(0, -5f, 0);
         float outSpeed = 5f;
         Vector3 dis = dest - candyObj.transform.position;
-        float time = dis.magnitude;
+        float distance = dis.magnitude;
         var tween = candyObj.transform.
-                    DOMove(dest, time / outSpeed);
+                    DOMove(dest, distance / outSpeed);
         tween.onComplete = delegate
         {
             if (callback != null)
