@@ -249,11 +249,11 @@ public class P004 : PBase {
 			DOTween.Sequence().AppendInterval(Random.Range(0f, 0f)).AppendCallback(()=>{
 				GameObject ghost = GameObject.Instantiate(Resources.Load<GameObject>("UI/P003Ghost1/Prefabs/ghost" + Random.Range(1, 7).ToString()), position, false);
 
-				int ghostNumber = HfUtils.GetNumberIntFromString(ghost.transform.parent.name);
+				int positionNumber = HfUtils.GetNumberIntFromString(ghost.transform.parent.name);
 				// A ghost is mirrored when the number in its parent position's name is a multiple
 				// of 3. Initialize(true) is needed so the new initialFlipX takes effect on the
 				// skeleton that already exists.
-				if(ghostNumber % 3 == 0){
+				if(positionNumber % 3 == 0){
 					SkeletonAnimation sa = ghost.GetComponent<SkeletonAnimation>();
 					sa.initialFlipX = true;
 					sa.Initialize(true);
@@ -513,10 +513,10 @@ public class P004 : PBase {
 
 			Transform shieldFollower = boss.transform.Find("shieldFollower");
 			for(int i = 0; i < shieldFollower.transform.childCount; i++){
-				Transform go1 = shieldFollower.transform.GetChild(i);
+				Transform child = shieldFollower.transform.GetChild(i);
 				// Clears the spent fireball layout and keeps only the shield itself.
-				if(go1.name != "ghostshield"){
-					GameObject.Destroy(go1.gameObject);
+				if(child.name != "ghostshield"){
+					GameObject.Destroy(child.gameObject);
 				}
 			}
 
@@ -629,7 +629,7 @@ public class P004 : PBase {
 
 	private void UIBarReduceAndCheckIsFinished()
 	{
-		// Restarts the bar tween per hit. The fill is also lowered right away at 591, so the end
+		// Restarts the bar tween per hit. The fill is also lowered right away below, so the end
 		// check never waits on the tween.
 		DOTween.Kill("UIReduce", false);
 		Transform bar = HfUtils.GetChildByNameRecursively(m_UI_Bar.transform, "bar");
@@ -722,7 +722,7 @@ public class P004 : PBase {
 		DOTween.Sequence().AppendInterval(scaleTime).AppendCallback(()=>{
 
 			int count = 0;
-			Vector3 nextPosition = Vector3.zero;
+			Vector3 nextOffset = Vector3.zero;
 			float nextAngle = 0;
 			float ranDis = 0;
 			float speed = Random.Range(5f, 10f);
@@ -738,11 +738,11 @@ public class P004 : PBase {
 					// units per second.
 					nextAngle = Random.Range(0, 45) * Mathf.Sign(nextAngle) * -1;
 				}
-				nextPosition = new Vector3(ranDis * Mathf.Cos(nextAngle * Mathf.Deg2Rad), ranDis * Mathf.Sin(nextAngle * Mathf.Deg2Rad), 0);
+				nextOffset = new Vector3(ranDis * Mathf.Cos(nextAngle * Mathf.Deg2Rad), ranDis * Mathf.Sin(nextAngle * Mathf.Deg2Rad), 0);
 
 				count++;
 				DOTween.Sequence()
-					.Append(ghost.transform.DOBlendableMoveBy(nextPosition, ranDis / speed).SetEase(Ease.Linear))
+					.Append(ghost.transform.DOBlendableMoveBy(nextOffset, ranDis / speed).SetEase(Ease.Linear))
 					.Join(ghost.transform.DORotate(new Vector3(0, 0, nextAngle), 0.2f).SetEase(Ease.Linear))
 					.AppendCallback(()=>{
 						// A ghost is removed once it passes x = 10 in world space; until then the
@@ -765,7 +765,7 @@ public class P004 : PBase {
 	{
 		int count = 0;
 		// Spawns 10–19 ghosts, up to 0.3 s apart, then fires the callback once.
-		int random = Random.Range(10, 20);
+		int ghostCount = Random.Range(10, 20);
 		Sequence seq = DOTween.Sequence();
 		seq.AppendCallback(()=>{
 
@@ -775,7 +775,7 @@ public class P004 : PBase {
 			count++;
 			float interval = Random.Range(0f, 0.3f);
 			DOTween.Sequence().AppendInterval(interval).AppendCallback(()=>{
-				if(count >= random){
+				if(count >= ghostCount){
 					seq.Kill(true);
 					if(callback != null){
 						callback();
@@ -791,14 +791,13 @@ public class P004 : PBase {
 	private void ScreenShot(UnityAction<Texture2D> callback = null)
 	{
 		GameObject screenShotHelperGo = GameObject.Find("screenShot");
-		GameObjectScreenShot screenShotHelperGoCp = screenShotHelperGo.GetComponent<GameObjectScreenShot>();
-		screenShotHelperGoCp.ScreenShot(callback);
+		GameObjectScreenShot screenShotHelper = screenShotHelperGo.GetComponent<GameObjectScreenShot>();
+		screenShotHelper.ScreenShot(callback);
 	}
 
 	private void ShowMaskHint(GameObject boss)
 	{
-		GameObject maskSp = m_HintMask;
-		SpriteRenderer sp = maskSp.GetComponent<SpriteRenderer>();
+		SpriteRenderer sp = m_HintMask.GetComponent<SpriteRenderer>();
 		HfHintTools.ShowMaskHint(sp, boss.transform.position, ()=>{
 
 			float savedTimeScale = Time.timeScale;
@@ -826,8 +825,7 @@ public class P004 : PBase {
 
 	private void HideMaskHint()
 	{
-		GameObject maskSp = m_HintMask;
-		SpriteRenderer sp = maskSp.GetComponent<SpriteRenderer>();
+		SpriteRenderer sp = m_HintMask.GetComponent<SpriteRenderer>();
 		HfHintTools.HideMaskHint(sp, null);
 	}
 

@@ -216,9 +216,9 @@ public class P005 : PBase
                 // AddOneGridInfo assigns the row and column, so the position is read back from the
                 // stored entry. Tiles sit m_Spacing apart, with rows going down in y.
                 fill.AddOneGridInfo(gridInfo);
-                var filledGridInfo = fill.gridInfos[fill.gridInfos.Count - 1];
-                junkGameObject.transform.localPosition = new Vector3(filledGridInfo.columnIndex * m_Spacing,
-                    -filledGridInfo.rowIndex * m_Spacing, 0);
+                var addedGridInfo = fill.gridInfos[fill.gridInfos.Count - 1];
+                junkGameObject.transform.localPosition = new Vector3(addedGridInfo.columnIndex * m_Spacing,
+                    -addedGridInfo.rowIndex * m_Spacing, 0);
 
                 var trigger = TouchEventTrigger.GetTrigger(junkGameObject);
                 trigger.onTouchBegan += OnTouchBegan;
@@ -237,26 +237,25 @@ public class P005 : PBase
             DataManagerShortcuts.SaveUserData(junkNode, "ConfigNumber", configNumber);
             // Moves junkNode back by the mean of its tiles' local positions so the grid is centred
             // on the house. An empty grid is skipped, which avoids a divide by zero.
-            var meanPosition = Vector3.zero;
+            var positionSum = Vector3.zero;
             foreach (var gridInfo in fill.gridInfos)
             {
                 var go = (GameObject) gridInfo.userData;
-                meanPosition += go.transform.localPosition;
+                positionSum += go.transform.localPosition;
             }
 
             if (fill.gridInfos.Count > 0)
             {
-                var meanPosition1 = meanPosition / fill.gridInfos.Count;
-                junkNode.position -= meanPosition1;
+                junkNode.position -= positionSum / fill.gridInfos.Count;
             }
         }
         
         // These extra houses sit one slot before the first room and one after the last. They are
         // scenery only and are not in m_HousesList.
-        var currentHouse1 = Instantiate(Resources.Load<GameObject>("UI/P005Clean1/Prefabs/house"), art.transform, false);
-        currentHouse1.transform.position += new Vector3(-13.63f, 0, 0);
-        var currentHouse2 = Instantiate(Resources.Load<GameObject>("UI/P005Clean1/Prefabs/house"), art.transform, false);
-        currentHouse2.transform.position += new Vector3(m_HousesList.Count * 13.63f, 0, 0);
+        var houseBefore = Instantiate(Resources.Load<GameObject>("UI/P005Clean1/Prefabs/house"), art.transform, false);
+        houseBefore.transform.position += new Vector3(-13.63f, 0, 0);
+        var houseAfter = Instantiate(Resources.Load<GameObject>("UI/P005Clean1/Prefabs/house"), art.transform, false);
+        houseAfter.transform.position += new Vector3(m_HousesList.Count * 13.63f, 0, 0);
         m_CurrentHouseIndex = 0;
     }
 
@@ -278,8 +277,8 @@ public class P005 : PBase
         }
 
         var fill = (Fill) DataManagerShortcuts.GetUserData(go.transform.parent, "FillObject");
-        fill.FillGrid(go, Callback1);
-        fill.BackFlowGrid(go, Callback2);
+        fill.FillGrid(go, OnGridFilled);
+        fill.BackFlowGrid(go, OnGridBackFlowed);
         // A touch that does not begin on the active end of the path gets no move events, so a drag
         // can only continue from the path head.
         if (!fill.IsActive(go)) data.trigger.BreakMovedAndEnded();
@@ -330,8 +329,8 @@ public class P005 : PBase
                 var boxCollider2D = junkGameObject.GetComponent<BoxCollider2D>();
                 if (boxCollider2D.OverlapPoint(data.worldPosition))
                 {
-                    fill.FillGrid(junkGameObject, Callback1);
-                    fill.BackFlowGrid(junkGameObject, Callback2);
+                    fill.FillGrid(junkGameObject, OnGridFilled);
+                    fill.BackFlowGrid(junkGameObject, OnGridBackFlowed);
                     
                     var lines = HfUtils.GetChildrenByName(go.transform.parent, "line");
 
@@ -375,7 +374,7 @@ public class P005 : PBase
     /// Called for a newly filled tile. It gets the filled sprite, starts floating and plays the
     /// link sound.
     /// </summary>
-    private void Callback1(Fill fill, object active, object lastActive)
+    private void OnGridFilled(Fill fill, object active, object lastActive)
     {
         var activeJunkGO = (GameObject) active;
         activeJunkGO.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("UI/P005Clean1/Sprite/box2");
@@ -387,7 +386,7 @@ public class P005 : PBase
     /// Called when the path backs up. The tile that becomes the head stays filled, and every tile
     /// in list returns to the empty sprite and stops floating.
     /// </summary>
-    private void Callback2(Fill fill, object active, List<object> list)
+    private void OnGridBackFlowed(Fill fill, object active, List<object> list)
     {
         var activeJunkGO = (GameObject) active;
         activeJunkGO.GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("UI/P005Clean1/Sprite/box2");
@@ -508,16 +507,16 @@ public class P005 : PBase
         //设置线条的位置为连线的中点
         lineTransform.localPosition = (localPos1 + localPos2) / 2;
         //朝向和长度
-        var normalizeDirection = localPos2 - localPos1;
+        var direction = localPos2 - localPos1;
         //设置长度
-        var length = normalizeDirection.magnitude;
+        var length = direction.magnitude;
         lineTransform.localScale = new Vector3(
             lineDefaultScale.x * lineSpriteRender.sprite.texture.width,
             lineDefaultScale.y * length * 100,
             1
         );
         //设置线条的朝向，一开始是朝向上的，也就是说默认就是(0, 1)，因此角度差为 0
-        var eulerAngle = (Vector3.Angle(Vector3.right, normalizeDirection) - 90) * Mathf.Sign(normalizeDirection.y);
+        var eulerAngle = (Vector3.Angle(Vector3.right, direction) - 90) * Mathf.Sign(direction.y);
         lineTransform.eulerAngles = new Vector3(0, 0, eulerAngle);
     }
 
