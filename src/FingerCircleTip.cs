@@ -12,7 +12,7 @@ public class FingerCircleTip : TipActionBase
     Vector3 startPos;
 
     bool isPlaying;
-    float temp_angle;
+    float angle;
 
     Vector3 _pos_new;
 
@@ -24,7 +24,7 @@ public class FingerCircleTip : TipActionBase
         sp.alpha = 0;
 
         // The start point sits on the circle at angle 0, to the right of the centre, matching
-        // temp_angle starting at 0 in Update.
+        // angle starting at 0 in Update.
         startPos = centerPos + new Vector3(radius , 0 , 0);
         this.gameObject.transform.position = startPos;
     }
@@ -33,43 +33,43 @@ public class FingerCircleTip : TipActionBase
 
     protected override void MainAction()
     {
-        s2 = DOTween.Sequence();
-        s2.AppendCallback(() => {
+        tipSequence = DOTween.Sequence();
+        tipSequence.AppendCallback(() => {
             this.gameObject.transform.position = startPos;
             sp.alpha = 0;
-            temp_angle = 0;
+            angle = 0;
         });
 
         // The finger fades in over 0.2 s and only then starts circling; it circles for `duration`
         // seconds, then fades out over 0.2 s.
-        s2.Append(DOTween.ToAlpha(() => sp.color, x => sp.color = x, 1, .2f));
-        s2.AppendCallback(() => isPlaying = true);
+        tipSequence.Append(DOTween.ToAlpha(() => sp.color, x => sp.color = x, 1, .2f));
+        tipSequence.AppendCallback(() => isPlaying = true);
 
-        s2.AppendInterval(duration);
-        s2.AppendCallback(() => isPlaying = false);
+        tipSequence.AppendInterval(duration);
+        tipSequence.AppendCallback(() => isPlaying = false);
 
-        s2.Append(DOTween.ToAlpha(() => sp.color, x => sp.color = x, 0, .2f));
+        tipSequence.Append(DOTween.ToAlpha(() => sp.color, x => sp.color = x, 0, .2f));
 
         // With repeatForver set, after restartDelay the whole action is rebuilt through
-        // MainAction, which makes a new s2 each time.
-        s2.OnComplete(() => {
+        // MainAction, which makes a new tipSequence each time.
+        tipSequence.OnComplete(() => {
             if (repeatForver)
             {
-                s3 = DOTween.Sequence();
-                s3.AppendInterval(restartDelay);
-                s3.OnComplete(() => {
+                restartSequence = DOTween.Sequence();
+                restartSequence.AppendInterval(restartDelay);
+                restartSequence.OnComplete(() => {
                     MainAction();
-                    s3 = null;
+                    restartSequence = null;
                 });
             }
             else
             {
-                s2.Kill(false);
-                s2 = null;
+                tipSequence.Kill(false);
+                tipSequence = null;
             }
         });
 
-        s2.SetLoops(tipCount);
+        tipSequence.SetLoops(tipCount);
     }
 
     public void PlayFingerTip(){
@@ -95,9 +95,9 @@ public class FingerCircleTip : TipActionBase
         if(isPlaying){
             // angleSpeed is in radians per second, since Mathf.Cos and Mathf.Sin take radians; for
             // example, 3.14 gives about one half turn per second. z is kept unchanged.
-            temp_angle += angleSpeed * Time.deltaTime;
-            _pos_new.x = centerPos.x + Mathf.Cos(temp_angle) * radius;
-            _pos_new.y = centerPos.y + Mathf.Sin(temp_angle) * radius;
+            angle += angleSpeed * Time.deltaTime;
+            _pos_new.x = centerPos.x + Mathf.Cos(angle) * radius;
+            _pos_new.y = centerPos.y + Mathf.Sin(angle) * radius;
             _pos_new.z = this.transform.position.z;
 
             this.transform.position = _pos_new;

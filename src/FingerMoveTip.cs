@@ -22,21 +22,21 @@ public class FingerMoveTip : TipActionBase
     // times; with repeatForver it plays again after restartDelay.
     protected override void MainAction()
     {
-        s2 = DOTween.Sequence();
-        s2.AppendCallback(() => {
+        tipSequence = DOTween.Sequence();
+        tipSequence.AppendCallback(() => {
             transform.position = startPos;
             sp.alpha = 0;
         });
-        s2.Append(DOTween.ToAlpha(() => sp.color, x => sp.color = x, 1, .2f));
-        s2.Append(transform.DOMove(endPos, duration));
-        s2.Append(DOTween.ToAlpha(() => sp.color, x => sp.color = x, 0, .2f));
-        s2.SetLoops(tipCount);
-        s2.OnComplete(() => {
+        tipSequence.Append(DOTween.ToAlpha(() => sp.color, x => sp.color = x, 1, .2f));
+        tipSequence.Append(transform.DOMove(endPos, duration));
+        tipSequence.Append(DOTween.ToAlpha(() => sp.color, x => sp.color = x, 0, .2f));
+        tipSequence.SetLoops(tipCount);
+        tipSequence.OnComplete(() => {
             if (repeatForver)
             {
-                s3 = DOTween.Sequence();
-                s3.AppendInterval(restartDelay);
-                s3.OnComplete(MainAction);
+                restartSequence = DOTween.Sequence();
+                restartSequence.AppendInterval(restartDelay);
+                restartSequence.OnComplete(MainAction);
             }
         });
     }

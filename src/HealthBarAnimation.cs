@@ -11,7 +11,7 @@ public class HealthBarAnimation : MonoBehaviour
 
 	public float uvSpeed = 1f;
 
-	private bool isAnimator = true;
+	private bool isAnimating = true;
 
 	private void Start()
 	{
@@ -20,7 +20,7 @@ public class HealthBarAnimation : MonoBehaviour
 
 	private void Update()
 	{
-		if (isAnimator)
+		if (isAnimating)
 		{
 			Rect uvRect = texture.uvRect;
 			uvRect.x += uvSpeed * Time.deltaTime;

@@ -120,8 +120,7 @@ public class P001Fly : PBase
 		ClearLevel();
 		mGameLayer = CandyUtils.FindGameObject("Art", "Game");
 		mLevelLayer = WJUtils.FindGameObjectByName(mGameLayer, "Level");
-		P001LevelConfig p001LevelConfig = levelList[currentChooseLevel];
-		List<string> level = p001LevelConfig.level;
+		List<string> level = levelList[currentChooseLevel].level;
 		float currentX = 10f;
 		GameObject obstacleRoot = CandyUtils.FindGameObject("Art", "Obstacle");
 		if (isNeedLearning)
@@ -143,12 +142,12 @@ public class P001Fly : PBase
 		}
 		for (int j = 0; j < level.Count; j++)
 		{
-			string name2 = level[j];
-			GameObject template2 = CandyUtils.FindGameObject(obstacleRoot, name2);
-			float width2 = template2.GetComponent<BoxCollider2D>().size.x - template2.GetComponent<BoxCollider2D>().offset.x;
-			GameObject obstacle2 = NGUITools.AddChild(mLevelLayer, template2);
-			obstacle2.transform.position = new Vector3(width2 / 2f + currentX, template2.transform.position.y, 0f);
-			currentX = obstacle2.transform.position.x + width2 / 2f;
+			string name = level[j];
+			GameObject template = CandyUtils.FindGameObject(obstacleRoot, name);
+			float width = template.GetComponent<BoxCollider2D>().size.x - template.GetComponent<BoxCollider2D>().offset.x;
+			GameObject obstacle = NGUITools.AddChild(mLevelLayer, template);
+			obstacle.transform.position = new Vector3(width / 2f + currentX, template.transform.position.y, 0f);
+			currentX = obstacle.transform.position.x + width / 2f;
 		}
 		roadLength = currentX;
 		// Range upper bound is exclusive, so the number is 1 to 3. It selects both the Spine skin
@@ -254,7 +253,7 @@ public class P001Fly : PBase
 		percent = mCandyLayerTrans.position.x / roadLength;
 		percent = Mathf.Clamp01(percent);
 		mProgressSp.fillAmount = percent;
-		offsetPos.x = percent * (float)mProgressSp.width;
+		offsetPos.x = percent * mProgressSp.width;
 		mCandyIconTrans.localPosition = mCandyIconSavePos + offsetPos;
 	}
 

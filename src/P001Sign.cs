@@ -17,10 +17,10 @@ public class P001Sign : P001Obstacle
 		base.Hit(go);
 		Common.PlaySoundEffect("P001:p001_hitsign");
 		go.GetComponent<BoxCollider2D>().enabled = false;
-		Animator component = go.GetComponent<Animator>();
-		if (component)
+		Animator animator = go.GetComponent<Animator>();
+		if (animator)
 		{
-			component.Play("SignShake");
+			animator.Play("SignShake");
 		}
 	}
 }

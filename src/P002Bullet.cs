@@ -108,10 +108,10 @@ public class P002Bullet : MonoBehaviour
 			gameObject.transform.Translate(lastDirection * Time.deltaTime * bulletSpeed, Space.World);
 			if (!isDestroy)
 			{
-				Vector3 vector = Camera.main.WorldToViewportPoint(gameObject.transform.position);
+				Vector3 viewportPos = Camera.main.WorldToViewportPoint(gameObject.transform.position);
 				// Once off screen the bullet is destroyed after 1 s. The flag stops repeated
 				// Destroy calls.
-				if (vector.x < 0f || vector.x >= 1f || vector.y <= 0f || vector.y >= 1f)
+				if (viewportPos.x < 0f || viewportPos.x >= 1f || viewportPos.y <= 0f || viewportPos.y >= 1f)
 				{
 					isDestroy = true;
 					Object.Destroy(gameObject, 1f);

@@ -77,17 +77,17 @@ public class P002Fly : PBase
 	/// </summary>
 	public void BulletBomb(GameObject go)
 	{
-		foreach (GameObject mBullet in mBulletList)
+		foreach (GameObject bullet in mBulletList)
 		{
-			if (!(mBullet == null))
+			if (!(bullet == null))
 			{
-				if (mBullet == go)
+				if (bullet == go)
 				{
-					mBullet.GetComponent<P002Bullet>().Bomb();
+					bullet.GetComponent<P002Bullet>().Bomb();
 				}
 				else
 				{
-					mBullet.GetComponent<P002Bullet>().Invoke("Hide", 0.2f);
+					bullet.GetComponent<P002Bullet>().Invoke("Hide", 0.2f);
 				}
 			}
 		}

@@ -39,23 +39,23 @@ public class P002Ufo : MonoBehaviour
 
     public static P002Ufo LoadUfo()
     {
-        // Random.Range with int arguments excludes the upper bound, so n is 1, 2 or 3; in Battle
+        // Random.Range with int arguments excludes the upper bound, so ufoNo is 1, 2 or 3; in Battle
         // games the saved number replaces it.
-        int n = UnityEngine.Random.Range(1,4);
+        int ufoNo = UnityEngine.Random.Range(1,4);
         GameManager.GameInfo savedGameInfo = GameManager.Instance.GetGameInfo();
         if (savedGameInfo != null)
         {
             if (savedGameInfo.gameType == GameManager.GameType.Battle)
             {
-                n = GameManager.Instance.p001UfoNo;
+                ufoNo = GameManager.Instance.p001UfoNo;
             }
         }
         
-        GameObject artL = CandyUtils.FindGameObject("Art","ufo");
-        GameObject obU = Common.InstantiateDump("UI/P002Fly2/Prefabs/Ufo" + n, artL);
-        obU.transform.localScale = Vector3.one * 1f;
-        obU.name = "UfoBoss";
-        return obU.GetComponent<P002Ufo>();
+        GameObject ufoLayer = CandyUtils.FindGameObject("Art","ufo");
+        GameObject ufoGo = Common.InstantiateDump("UI/P002Fly2/Prefabs/Ufo" + ufoNo, ufoLayer);
+        ufoGo.transform.localScale = Vector3.one * 1f;
+        ufoGo.name = "UfoBoss";
+        return ufoGo.GetComponent<P002Ufo>();
     }
 
     void Awake()
@@ -98,14 +98,13 @@ public class P002Ufo : MonoBehaviour
     {
         ufoStatus = UfoStatus.RandomMove;
         Vector3 vStart = ufoParent.transform.position;
-        var p1 = Camera.main.WorldToViewportPoint(vStart);
+        var startViewport = Camera.main.WorldToViewportPoint(vStart);
         // The target is picked inside the middle 80% of the viewport, so the saucer never heads
         // for the screen edge.
-        var p2 = new Vector3(UnityEngine.Random.Range(0.1f, 0.9f), UnityEngine.Random.Range(0.1f, 0.9f), p1.z);
-        var vEnd = Camera.main.ViewportToWorldPoint(p2);
+        var targetViewport = new Vector3(UnityEngine.Random.Range(0.1f, 0.9f), UnityEngine.Random.Range(0.1f, 0.9f), startViewport.z);
+        var vEnd = Camera.main.ViewportToWorldPoint(targetViewport);
         vEnd.z = 0;
-        Vector3 vStart2 = ufoParent.transform.position;
-        float distance = Vector3.Distance(vEnd,vStart2);
+        float distance = Vector3.Distance(vEnd,vStart);
         // A target within 0.1 units is rejected and a new one drawn, which avoids a near-zero path
         // time.
         if (distance <= 0.1f)
@@ -122,9 +121,9 @@ public class P002Ufo : MonoBehaviour
 
         // The midpoint is pushed up to 1 unit right and up, so each leg bends slightly rather than
         // running straight.
-        Vector3 mid = (vStart2 + vEnd)/2 + new Vector3(UnityEngine.Random.Range(0f,1f),UnityEngine.Random.Range(0f,1f),0f);
+        Vector3 mid = (vStart + vEnd)/2 + new Vector3(UnityEngine.Random.Range(0f,1f),UnityEngine.Random.Range(0f,1f),0f);
 
-        Vector3[] aPathVector = new Vector3[] { vStart2, mid, vEnd };
+        Vector3[] aPathVector = new Vector3[] { vStart, mid, vEnd };
         ufoParent.transform.DOPath(aPathVector, time, PathType.Linear, PathMode.Sidescroller2D, 10).
             OnComplete(()=>{
             if (nextBulletTime <= 0)

@@ -476,8 +476,8 @@ public class P012 : PBase
         float angle = Vector3.Angle(direction, Vector3.right) * Mathf.Sign(direction.y);
         if (angle < 10 || angle > 170)
         {
-            List<Transform> child = HfUtils.GetChildren(m_DotsNode.transform);
-            foreach (Transform dot in child)
+            List<Transform> dots = HfUtils.GetChildren(m_DotsNode.transform);
+            foreach (Transform dot in dots)
             {
                 m_Pool.RecycleGameObject(0, dot.gameObject);
             }
@@ -519,8 +519,8 @@ public class P012 : PBase
             return;
         }
 
-        List<Transform> child = HfUtils.GetChildren(m_DotsNode.transform);
-        foreach (Transform dot in child)
+        List<Transform> dots = HfUtils.GetChildren(m_DotsNode.transform);
+        foreach (Transform dot in dots)
         {
             m_Pool.RecycleGameObject(0, dot.gameObject);
         }
@@ -659,8 +659,8 @@ public class P012 : PBase
         }
         DOTween.Kill("ShootBall");
         DOTween.Kill("CreateBall");
-        List<Transform> child = HfUtils.GetChildren(m_DotsNode.transform);
-        foreach (Transform dot in child)
+        List<Transform> dots = HfUtils.GetChildren(m_DotsNode.transform);
+        foreach (Transform dot in dots)
         {
             m_Pool.RecycleGameObject(0, dot.gameObject);
         }
@@ -1337,8 +1337,8 @@ public class P012 : PBase
             float angle = Vector3.Angle(direction, Vector3.right) * Mathf.Sign(direction.y);
             if (angle < 10 || angle > 170)
             {
-                List<Transform> child = HfUtils.GetChildren(m_DotsNode.transform);
-                foreach (Transform dot in child)
+                List<Transform> dots = HfUtils.GetChildren(m_DotsNode.transform);
+                foreach (Transform dot in dots)
                 {
                     m_Pool.RecycleGameObject(0, dot.gameObject);
                 }

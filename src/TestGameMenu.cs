@@ -267,18 +267,18 @@ public class TestGameMenu : PopupBoxBase
     /// </summary>
     int GetNextTimeScale(){
 
-        int ne = (int)Time.timeScale;
-        if(ne == 1){
-            ne = 2;
-        }else if(ne == 2){
-            ne = 5;
-        }else if(ne == 5){
-            ne = 10;
-        }else if(ne == 10){
-            ne = 1;
+        int next = (int)Time.timeScale;
+        if(next == 1){
+            next = 2;
+        }else if(next == 2){
+            next = 5;
+        }else if(next == 5){
+            next = 10;
+        }else if(next == 10){
+            next = 1;
         }
 
-        return ne;
+        return next;
     }
     #endregion
 

@@ -45,8 +45,8 @@ public class TestNpc: PBase
 
         // Random.Range with int bounds excludes the upper bound, so model values 1 to 7 are
         // picked.
-        string secondName = NpcBase.GetModelNameStr ((NpcBase.ModelName)Random.Range(1, 8));
-        currentModel = NGUITools.AddChild(GameObject.Find("Panel") , (Resources.Load ("Spine/npc/Perfabs/" + secondName) as GameObject ));
+        string modelName = NpcBase.GetModelNameStr ((NpcBase.ModelName)Random.Range(1, 8));
+        currentModel = NGUITools.AddChild(GameObject.Find("Panel") , (Resources.Load ("Spine/npc/Perfabs/" + modelName) as GameObject ));
         // The model is added under the "Panel" object and scaled by 100 so a Spine prefab shows at
         // UI size; it is placed at the panel origin.
         currentModel.transform.localScale = Vector3.one * 100;

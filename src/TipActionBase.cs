@@ -11,12 +11,12 @@ public class TipActionBase : MonoBehaviour
     public bool repeatForver = true;
 
     /// <summary>
-    /// Only s is created here; s2 and s3 are left for subclasses, which StopTip also kills when
-    /// set.
+    /// Only startSequence is created here; tipSequence and restartSequence are left for
+    /// subclasses, which StopTip also kills when set.
     /// </summary>
-    protected Sequence s;
-    protected Sequence s2;
-    protected Sequence s3;
+    protected Sequence startSequence;
+    protected Sequence tipSequence;
+    protected Sequence restartSequence;
 
     void Start()
     {
@@ -25,10 +25,10 @@ public class TipActionBase : MonoBehaviour
 
     protected virtual void StartAction()
     {
-        s = DOTween.Sequence();
-        s.AppendInterval(startDelay);
+        startSequence = DOTween.Sequence();
+        startSequence.AppendInterval(startDelay);
         // MainAction runs only if the delay finishes; a Kill during startDelay skips it.
-        s.OnComplete(() =>
+        startSequence.OnComplete(() =>
         {
             MainAction();
         });
@@ -46,17 +46,17 @@ public class TipActionBase : MonoBehaviour
     public virtual void StopTip()
     {
         // Killed sequences keep their references, so a second StopTip calls Kill again.
-        if (s != null)
+        if (startSequence != null)
         {
-            s.Kill();
+            startSequence.Kill();
         }
-        if (s2 != null)
+        if (tipSequence != null)
         {
-            s2.Kill();
+            tipSequence.Kill();
         }
-        if (s3 != null)
+        if (restartSequence != null)
         {
-            s3.Kill();
+            restartSequence.Kill();
         }
     }
 }
